@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Management;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;

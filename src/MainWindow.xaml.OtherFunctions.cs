@@ -3,9 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 
 using BusinessLogic;
-using BC = BusinessLogic.CryptographyFunctions.BackwardsCompatible;
 using SA = SharpAESCrypt.SharpAESCrypt;
-using WPF = BusinessLogic.WPF;
 
 namespace DC_Password_Saver
 {

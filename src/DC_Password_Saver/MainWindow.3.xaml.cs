@@ -6,7 +6,6 @@ using Microsoft.Win32;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using SharpAESCrypt;
-using System.Management;
 using System.Windows.Threading;
 using System.Windows.Input;
 using System.Windows.Controls.Ribbon;

@@ -6,16 +6,9 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Xml.XPath;
 using BAL = BusinessLogic;
-using DataSync = BusinessLogic.DataSync;
-using DER = BusinessLogic.DataEncryptionRoutines;
-using SD_Module = SpecialDraw_Routines;
-using RTE = RoutedTextElements;
-using FXSA = FileXactSpecialAccess;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.Linq;
-using DataInputValidator;
-using DRE = DataRecordEncryption;
 using softworkz;
 
 

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Microsoft.Win32;
 using System.Windows.Resources;
-using System.Management;
 using SharpAESCrypt;
 
 namespace DC_Password_Saver

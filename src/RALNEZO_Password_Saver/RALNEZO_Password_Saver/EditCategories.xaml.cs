@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using BusinessLogic;
-using BusinessLogic.ManageData;
+using static BusinessLogic.ManageData;
 
 namespace DC_Password_Saver
 {
