@@ -209,7 +209,7 @@ namespace DC_Password_Saver
     // ********************************
         public void CallActivatingTheApplicationOnlineHelp()
         {
-            try { Process.Start("http://docs.example/activating-the-application.html"); }
+            try { Process.Start(new ProcessStartInfo("http://docs.example/activating-the-application.html") { UseShellExecute = true }); }
             catch { }
         }
     }

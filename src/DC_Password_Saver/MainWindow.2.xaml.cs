@@ -142,7 +142,7 @@ namespace DC_Password_Saver
           private void OpenCurrentFileLocation_ribbonapplicationmenuitem_Click(object sender, RoutedEventArgs e)
           {
                StoreData();
-               Process.Start(Path.GetDirectoryName(DataManager.MainDataFileName.FullName));
+               Process.Start(new ProcessStartInfo(Path.GetDirectoryName(DataManager.MainDataFileName.FullName)) { UseShellExecute = true });
           }
 
           #endregion FILE tab
@@ -170,7 +170,7 @@ namespace DC_Password_Saver
                     // insert CR/LF at the position
                     PasswordsNoteTextBox.ActualText = sNoteTemp.Insert(iPosition, sLF);
 
-                    PasswordsNoteTextBox.TextBoxControl.SelectionStart = iPosition + 1; // Advance past the <LF>, position 1
+                    PasswordsNoteTextBox.TextBoxControl.SelectionStart = iPosition + sLF.Length; // Advance past the <CR> <LF>
                     PasswordsNoteTextBox.TextBoxControl.SelectionLength = 0;
 
                     e.Handled = true;
@@ -224,11 +224,10 @@ namespace DC_Password_Saver
 
                     int iNumberOfRetractedCursorPositions = 0;
 
-                    if (iPosition - 1 < 0) // Backspacing past the beginning of the string?
+                    if (iPosition - 1 < 0 && PasswordsNoteTextBox.TextBoxControl.SelectionLength == 0) // Backspacing past the beginning of the string?
                     {
                          // Backspacing
                          // Nothing to backspace on!
-                         PasswordsNoteTextBox.ActualText = "";   // Set to an empty string
                     }
                     else
                     {
@@ -240,7 +239,8 @@ namespace DC_Password_Saver
                          {
                               // There is selected text to DELETE
 
-                              PasswordsNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString(PasswordsNoteTextBox.ActualText, iPosition - 1, PasswordsNoteTextBox.TextBoxControl.SelectionLength);
+                              PasswordsNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString(PasswordsNoteTextBox.ActualText, iPosition, PasswordsNoteTextBox.TextBoxControl.SelectionLength);
+                              iNumberOfRetractedCursorPositions = 1; // The cursor stays where the selection began
                          }
                          else if (PasswordsNoteTextBox.TextBoxControl.SelectionLength == 0)
                          {
@@ -360,7 +360,7 @@ namespace DC_Password_Saver
                     // insert CR/LF at the position
                     GeneralNotesNoteTextBox.ActualText = sNoteTemp.Insert(iPosition, sLF);
 
-                    GeneralNotesNoteTextBox.TextBoxControl.SelectionStart = iPosition + 1; // Advance past the <LF>, position 1
+                    GeneralNotesNoteTextBox.TextBoxControl.SelectionStart = iPosition + sLF.Length; // Advance past the <CR> <LF>
                     GeneralNotesNoteTextBox.TextBoxControl.SelectionLength = 0;
 
                     e.Handled = true;
@@ -414,11 +414,10 @@ namespace DC_Password_Saver
 
                     int iNumberOfRetractedCursorPositions = 0;
 
-                    if (iPosition - 1 < 0) // Backspacing past the beginning of the string?
+                    if (iPosition - 1 < 0 && GeneralNotesNoteTextBox.TextBoxControl.SelectionLength == 0) // Backspacing past the beginning of the string?
                     {
                          // Backspacing
                          // Nothing to backspace on!
-                         GeneralNotesNoteTextBox.ActualText = "";   // Set to an empty string
                     }
                     else
                     {
@@ -429,7 +428,8 @@ namespace DC_Password_Saver
                          {
                               // There is selected text to DELETE
 
-                              GeneralNotesNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString(GeneralNotesNoteTextBox.ActualText, iPosition - 1, GeneralNotesNoteTextBox.TextBoxControl.SelectionLength);
+                              GeneralNotesNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString(GeneralNotesNoteTextBox.ActualText, iPosition, GeneralNotesNoteTextBox.TextBoxControl.SelectionLength);
+                              iNumberOfRetractedCursorPositions = 1; // The cursor stays where the selection began
                          }
                          else if (GeneralNotesNoteTextBox.TextBoxControl.SelectionLength == 0)
                          {
@@ -567,6 +567,7 @@ namespace DC_Password_Saver
 
           private void GeneralNotesCanvas_Categories_textbox_TextChanged(object sender, TextChangedEventArgs e)
           {
+               GeneralNotes.UpdateRecord.CategoriesFieldTextHasChanged = true;
           }
 
           private void GeneralNotesCanvas_Copy_categories_textbox_menuitem_Click(object sender, RoutedEventArgs e)
@@ -778,7 +779,7 @@ namespace DC_Password_Saver
                     // insert CR/LF at the position
                     CreditCardsNoteTextBox.ActualText = sNoteTemp.Insert(iPosition, sLF);
 
-                    CreditCardsNoteTextBox.TextBoxControl.SelectionStart = iPosition + 1; // Advance past the <LF>, position 1
+                    CreditCardsNoteTextBox.TextBoxControl.SelectionStart = iPosition + sLF.Length; // Advance past the <CR> <LF>
                     CreditCardsNoteTextBox.TextBoxControl.SelectionLength = 0;
 
                     e.Handled = true;
@@ -832,11 +833,10 @@ namespace DC_Password_Saver
 
                     int iNumberOfRetractedCursorPositions = 0;
 
-                    if (iPosition - 1 < 0) // Backspacing past the beginning of the string?
+                    if (iPosition - 1 < 0 && CreditCardsNoteTextBox.TextBoxControl.SelectionLength == 0) // Backspacing past the beginning of the string?
                     {
                          // Backspacing
                          // Nothing to backspace on!
-                         CreditCardsNoteTextBox.ActualText = "";   // Set to an empty string
                     }
                     else
                     {
@@ -847,7 +847,8 @@ namespace DC_Password_Saver
                          {
                               // There is selected text to DELETE
 
-                              CreditCardsNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString(CreditCardsNoteTextBox.ActualText, iPosition - 1, CreditCardsNoteTextBox.TextBoxControl.SelectionLength);
+                              CreditCardsNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString(CreditCardsNoteTextBox.ActualText, iPosition, CreditCardsNoteTextBox.TextBoxControl.SelectionLength);
+                              iNumberOfRetractedCursorPositions = 1; // The cursor stays where the selection began
                          }
                          else if (CreditCardsNoteTextBox.TextBoxControl.SelectionLength == 0)
                          {

@@ -252,7 +252,7 @@ namespace DC_Password_Saver
                     else
                     {
                         Passwords.EnableControls();
-                        Passwords.Records.CurrentIndex = PasswordsCanvas_Names_listbox.SelectedIndex;
+                        Passwords.CurrentRecords.CurrentIndex = PasswordsCanvas_Names_listbox.SelectedIndex;
                     }
 
                     if (ShowAllRecords_ribboncheckbox.IsChecked != Settings.PasswordsData.ShowAllRecords) ShowAllRecords_ribboncheckbox.IsChecked = Settings.PasswordsData.ShowAllRecords;
@@ -334,7 +334,7 @@ namespace DC_Password_Saver
                     else
                     {
                         GeneralNotes.EnableControls();
-                        GeneralNotes.Records.CurrentIndex = GeneralNotesCanvas_Names_listbox.SelectedIndex;
+                        GeneralNotes.CurrentRecords.CurrentIndex = GeneralNotesCanvas_Names_listbox.SelectedIndex;
                     }
 
                     if (ShowAllRecords_ribboncheckbox.IsChecked != Settings.GeneralNotesData.ShowAllRecords) ShowAllRecords_ribboncheckbox.IsChecked = Settings.GeneralNotesData.ShowAllRecords;

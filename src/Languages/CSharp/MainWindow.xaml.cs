@@ -137,7 +137,7 @@ namespace DC_Password_Saver
       DNALicenseManager = new ManageLicense(this);
 
       // Quick check to ensure at least one license is still valid at this point. Normally performed during the InitialLoginScreen > LogIn menu item method as well.
-      if(!VerifyLicense()) Application.Current.Shutdown();
+      if(!VerifyLicense()) { Application.Current.Shutdown(); return; }
 
       ConfigureResizeTextBoxControlsManager();
 
@@ -175,7 +175,7 @@ namespace DC_Password_Saver
       {
       try
         {
-        Process.Start("http://help.example/password-manager-doc---activating-the-application.html"); // default browser defined in Windows settings (no tick box for DCPSDM)
+        Process.Start(new ProcessStartInfo("http://help.example/password-manager-doc---activating-the-application.html") { UseShellExecute = true }); // default browser defined in Windows settings (no tick box for DCPSDM)
         }
       catch   // Browser will ask and remember "don't ask". Appears to remember the choice thereafter.
         {
@@ -210,7 +210,7 @@ namespace DC_Password_Saver
       {
       try
         {
-        Process.Start("http://help.example/password-manager-doc---data-version-conflicts.html"); // default browser defined in Windows settings (no tick box for DCPSDM)
+        Process.Start(new ProcessStartInfo("http://help.example/password-manager-doc---data-version-conflicts.html") { UseShellExecute = true }); // default browser defined in Windows settings (no tick box for DCPSDM)
         }
       catch   // Browser will ask and remember "don't ask". Appears to remember the choice thereafter.
         {
@@ -221,7 +221,7 @@ namespace DC_Password_Saver
       {
       try
         {
-        Process.Start("http://help.example/password-manager-doc---changing-password-while-using-a-cloud-service.html"); // default browser defined in Windows settings (no tick box for DCPSDM)
+        Process.Start(new ProcessStartInfo("http://help.example/password-manager-doc---changing-password-while-using-a-cloud-service.html") { UseShellExecute = true }); // default browser defined in Windows settings (no tick box for DCPSDM)
         }
       catch   // Browser will ask and remember "don't ask". Appears to remember the choice thereafter.
         {

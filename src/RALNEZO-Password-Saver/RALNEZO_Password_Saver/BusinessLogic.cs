@@ -215,6 +215,12 @@ namespace BusinessLogic
             {
                 UserAccounts.UpdateNamesOfUsersEncryptedFiles(Parent.UserAccounts.Records);
                 UserAccounts.DeleteEncryptedFilesOfFormerUsers(Parent.UserAccounts.Records);
+
+                // The files were renamed to the current user's new name, so this save's files are written under it too
+                foreach (UserAccountInfo UserAccount in Parent.UserAccounts.Records)
+                {
+                    if (UserAccount.Id == CurrentUser.Id) CurrentUser.UserName = UserAccount.UserName;
+                }
             }
 
 
@@ -2103,7 +2109,7 @@ namespace BusinessLogic
                 ErrorAccessingData = false;
 
 
-                if (string.IsNullOrEmpty(Data.Value)) return UserAccountInfo;
+                if (string.IsNullOrEmpty(DelimitedData)) return UserAccountInfo;
 
                 try
                 {
@@ -2442,7 +2448,8 @@ namespace BusinessLogic
                 string OldName = StringFunctions.NormalizeStringValue(OldUserName);
                 string NewName = StringFunctions.NormalizeStringValue(NewUserName);
 
-                FileName = FileName.Replace(OldName, NewName);
+                int Pos = FileName.IndexOf("UserName_") + 9;
+                FileName = FileName.Substring(0, Pos) + FileName.Substring(Pos).Replace(OldName, NewName);
 
                 return FileName;
 

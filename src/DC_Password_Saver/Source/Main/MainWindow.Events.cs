@@ -9,7 +9,7 @@ using System.Windows.Input;
 
 using CR = System.Configuration;
 
-using BusinessLogic.ManageData;
+using static BusinessLogic.ManageData;
 
 namespace DC_Password_Saver
 {
@@ -245,7 +245,7 @@ namespace DC_Password_Saver
         
         BanksNoteTextBox.ActualText = actualText.Insert( start , carriageReturnWithNewLine ) ;
         
-        BanksNoteTextBox.TextBoxControl.SelectionStart = start + 1 ;
+        BanksNoteTextBox.TextBoxControl.SelectionStart = start + carriageReturnWithNewLine.Length ;
 
         BanksNoteTextBox.TextBoxControl.SelectionLength = 0 ;
 
@@ -279,11 +279,11 @@ namespace DC_Password_Saver
         
         int numberOfCharsDeleted = 0 ;
         
-        if ( ( ( start - 1 ) < 0 ) ){ BanksNoteTextBox.ActualText = "" ; }
+        if ( ( ( start - 1 ) < 0 ) && BanksNoteTextBox.TextBoxControl.SelectionLength == 0 ){ }
         else
         {
           if ( BanksNoteTextBox.TextBoxControl.SelectionLength > 0 )
-          { BanksNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString( BanksNoteTextBox.ActualText , start - 1 , BanksNoteTextBox.TextBoxControl.SelectionLength ) ; }
+          { BanksNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString( BanksNoteTextBox.ActualText , start , BanksNoteTextBox.TextBoxControl.SelectionLength ) ; numberOfCharsDeleted = 1 ; }
           else if ( BanksNoteTextBox.TextBoxControl.SelectionLength == 0 )
           { BanksNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteTextInString( BanksNoteTextBox.ActualText , ( start - 1 ) , out numberOfCharsDeleted ) ; }
           
@@ -412,13 +412,13 @@ namespace DC_Password_Saver
     
     public void CallOnlineHelp()
     {
-      try{ System.Diagnostics.Process.Start( "http://help.example/password-and-encrypted-data-manager-doc.html" ) ; }
+      try{ System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://help.example/password-and-encrypted-data-manager-doc.html") { UseShellExecute = true }) ; }
       catch{ }
     }
     
     public void CallDataSyncOnlineHelp()
     {
-      try{ System.Diagnostics.Process.Start( "http://help.example/password-and-encrypted-data-manager-doc---data-synchronization.html" ) ; }
+      try{ System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://help.example/password-and-encrypted-data-manager-doc---data-synchronization.html") { UseShellExecute = true }) ; }
       catch{ }
     }
     

@@ -3,11 +3,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using System.Management;
 using SharpAESCrypt;
-using DC_Password_Saver.BusinessLogic;
-using DC_Password_Saver.BusinessLogic.ManageData;
-using DC_Password_Saver.BusinessLogic.Sort;
+using BusinessLogic;
+using static BusinessLogic.ManageData;
 
 namespace DC_Password_Saver
 {
@@ -397,6 +395,8 @@ namespace DC_Password_Saver
 							}
 						}
 
+					// Re-enable autosave, also when the password change did not go through
+					Parent.Parent.DataManager.AutoSaveTimer.DisableAutoSave = false;
 				}
 
 				public void SetFlagsToSaveAllDataThatIsEncrypted()
@@ -479,6 +479,7 @@ namespace DC_Password_Saver
 					info.Owner = true;
 					info.User = true;
 					Parent.Parent.UserAccounts.Records.Add(info);
+					Parent.Parent.DataManager.CurrentUser.Id = info.Id;
 				}
 
 				private void IndicateUserNameFieldMustBePopulated()

@@ -388,15 +388,20 @@ namespace DC_Password_Saver
                     if (Parent.Records[Parent.Records.CurrentIndex].Owner)
                     {
                         IndicateRecordOfOwnerCannotBeDeleted();
+                        RecordBeingDeleted = false;
                         return result;
                     }
                     else if (Parent.Records[Parent.Records.CurrentIndex].Id == Parent.Parent.DataManager.CurrentUser.Id)
                     {
                         IndicateRecordOfCurrentAdministratorCannotBeDeleted();
+                        RecordBeingDeleted = false;
                         return result;
                     }
                     else if (this.DeleteRecordMessagePrompt() != CustomMessageBox.Selection.Yes)
+                    {
+                        RecordBeingDeleted = false;
                         return result;
+                    }
                     else
                     {
                         // Track id of user that is being deleted, so that all of its associated data records
@@ -889,6 +894,9 @@ namespace DC_Password_Saver
                             Parent.Parent.DataManager.AutoSaveTimer.DisableAutoSave = false;
                         }
                     }
+
+                    // Reenabling autosave, also when the login did not go through.
+                    Parent.Parent.DataManager.AutoSaveTimer.DisableAutoSave = false;
                 }
 
                 /// <summary>
@@ -953,6 +961,9 @@ namespace DC_Password_Saver
                         // Reenabling autosave.
                         Parent.Parent.DataManager.AutoSaveTimer.DisableAutoSave = false;
                     }
+
+                    // Reenabling autosave, also when the login did not go through.
+                    Parent.Parent.DataManager.AutoSaveTimer.DisableAutoSave = false;
                 }
             } // End of LoginService inner class
         } // End of UserAccountsCanvas inner class
