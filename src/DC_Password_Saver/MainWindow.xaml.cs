@@ -488,6 +488,49 @@ namespace DC_Password_Saver
             DataNeedsToBeSavedMessagePrompt.ShowDialog();
         }
 
+        // Hands every data set to its manager (each stores only what changed), then writes the stored data to file.
+        public void StoreData(bool AutoDataSave = false, bool SaveInBackground = false)
+        {
+            if (DataManager.DataWaitingToBeSaved) StatusBarManager.DataSavingMode = ManageStatusBar.DataSavingValues.Saving;
+
+            DataManager.Passwords.StorePasswordsData(Passwords.Records);
+            DataManager.Passwords.Categories.StoreCategoriesData(Passwords.Categories);
+            DataManager.CreditCards.StoreCreditCardsData(CreditCards.Records);
+            DataManager.Banks.StoreBanksData(Banks.Records);
+            DataManager.GeneralNotes.StoreGeneralNotesData(GeneralNotes.Records);
+            DataManager.GeneralNotes.Categories.StoreCategoriesData(GeneralNotes.Categories);
+            DataManager.Settings.StoreSettingsData(Settings);
+            DataManager.IntraUserSettings.StoreSettingsData(IntraUserSettings);
+            DataManager.UserAccounts.StoreUserAccountsData(UserAccounts.Records);
+
+            // Sets the status bar back to NotSaving when done
+            DataManager.EncryptAndSaveConfidentialData(SaveInBackground);
+        }
+
+        // Saves the record being added or modified on the screen being displayed; returns false if it could not be saved.
+        public bool SmartSaveCurrentRecord()
+        {
+            if (DataBeingDisplayed == DisplayableData.Passwords) return Passwords.RecordsManager.SaveCurrentRecord(true, ApplicationClosing);
+            else if (DataBeingDisplayed == DisplayableData.CreditCards) return CreditCards.RecordsManager.SaveCurrentRecord(true);
+            else if (DataBeingDisplayed == DisplayableData.Banks) return Banks.RecordsManager.SaveCurrentRecord(true);
+            else if (DataBeingDisplayed == DisplayableData.GeneralNotes) return GeneralNotes.RecordsManager.SaveCurrentRecord(true, ApplicationClosing);
+            else if (DataBeingDisplayed == DisplayableData.UserAccounts) return UserAccounts.RecordsManager.SaveCurrentRecord(true);
+
+            return true;
+        }
+
+        // Same, when the user switches to another screen: the focus stays on the navigator node instead of moving to the list box of the screen being left.
+        public bool SmartSaveCurrentRecordForDataSwitching()
+        {
+            if (DataBeingDisplayed == DisplayableData.Passwords) return Passwords.RecordsManager.SaveCurrentRecord(false, false);
+            else if (DataBeingDisplayed == DisplayableData.CreditCards) return CreditCards.RecordsManager.SaveCurrentRecord(false);
+            else if (DataBeingDisplayed == DisplayableData.Banks) return Banks.RecordsManager.SaveCurrentRecord(false);
+            else if (DataBeingDisplayed == DisplayableData.GeneralNotes) return GeneralNotes.RecordsManager.SaveCurrentRecord(false, false);
+            else if (DataBeingDisplayed == DisplayableData.UserAccounts) return UserAccounts.RecordsManager.SaveCurrentRecord(false);
+
+            return true;
+        }
+
         #endregion TStore Records
         #region Intialize controls
 
@@ -547,6 +590,32 @@ namespace DC_Password_Saver
 
             AppNavigatorNodes.DataNode.Selected += DataNode_Selected;
             AppNavigatorNodes.GeneralNode.Selected += GeneralNode_Selected;
+        }
+
+        // Builds a navigator node whose header shows an icon-font (FontAwesome) glyph beside the node's text.
+        private TreeViewItem CreateCompositeTreeViewItem(string NodeName, string HeaderText, string Glyph)
+        {
+            StackPanel HeaderPanel = new StackPanel() { Orientation = Orientation.Horizontal };
+
+            HeaderPanel.Children.Add(new TextBlock()
+            {
+                Text = Glyph,
+                FontFamily = new System.Windows.Media.FontFamily("FontAwesome"),
+                Margin = new Thickness(0, 0, 5, 0),
+                VerticalAlignment = VerticalAlignment.Center,
+            });
+
+            HeaderPanel.Children.Add(new TextBlock()
+            {
+                Text = HeaderText,
+                VerticalAlignment = VerticalAlignment.Center,
+            });
+
+            return new TreeViewItem()
+            {
+                Name = NodeName,
+                Header = HeaderPanel,
+            };
         }
         public void ConfigureTriewViewControl(bool DisplayAdministratorRelatedNodes)
         {

@@ -421,5 +421,25 @@ namespace DC_Password_Saver
 
             ResizeTextBoxControlsManager.AutoAdjustWidthOfTextBoxes(Main_window.Width);
         }
+
+        private void GeneralNode_Selected(object sender, RoutedEventArgs e)
+        {
+            if (!SmartSaveCurrentRecordForDataSwitching())
+            {
+                AppNavigationManager.DeselectAppNavigatorNodePreviouslySelectedByUser();
+                return;
+            }
+
+            StoreData(true, false);
+
+            if (AppNavigatorNodes.UserAccountsNode.IsSelected)
+            {
+                DataBeingDisplayed = MainWindow.DisplayableData.UserAccounts;
+                UserAccounts.AutoHideScrollBar(Main_window.Height);
+                UserAccounts.AutoPositionCanvas(Main_window.Height);
+                UserAccounts.AutoPositionScrollBarThumb();
+                UserAccounts.AdjustScrollBarThumbSize();
+            }
+        }
     }
 }
