@@ -10,7 +10,9 @@ namespace DC_Password_Saver
         private void Application_Startup(object sender, StartupEventArgs e)
         {
             MainWindow mainWindow = new MainWindow();
-            mainWindow.Show();
+
+            // The window's constructor shuts the program down when no licence is valid
+            if (!Dispatcher.HasShutdownStarted) mainWindow.Show();
         }
     }
 }
