@@ -806,6 +806,13 @@ namespace DC_Password_Saver
                 public ManageRecords(CreditCardsCanvas PARENT)
                 {
                     Parent = PARENT;
+
+                    // the payment type options, in the order of BusinessLogic.CreditCardInfo.PaymentTypeOptions (the combo box index is the option's value)
+                    Parent.Parent.CreditCardsCanvas_PaymentType_combobox.Items.Add(new ComboBoxItem() { Content = "Visa" });
+                    Parent.Parent.CreditCardsCanvas_PaymentType_combobox.Items.Add(new ComboBoxItem() { Content = "MasterCard" });
+                    Parent.Parent.CreditCardsCanvas_PaymentType_combobox.Items.Add(new ComboBoxItem() { Content = "American Express" });
+                    Parent.Parent.CreditCardsCanvas_PaymentType_combobox.Items.Add(new ComboBoxItem() { Content = "Discover" });
+                    Parent.Parent.CreditCardsCanvas_PaymentType_combobox.Items.Add(new ComboBoxItem() { Content = "Other" });
                 }
             }
             #endregion

@@ -82,6 +82,523 @@ namespace DC_Password_Saver
                     Parent.Parent.CreditCardsPINTextBox.TextBoxControl.SelectionStart = CaretIndex + InputText.Length;
                     Parent.Parent.CreditCardsPINTextBox.TextBoxControl.SelectionLength = 0;
                 }
+
+                public bool DisplayPINValue
+                {
+                    get { return display_pin_value; }
+                    set
+                    {
+                        display_pin_value = value;
+
+                        int CaretIndex = 0;
+
+                        bool PINFieldTextHasChanged = Parent.Parent.CreditCards.UpdateRecord.PINFieldTextHasChanged;
+
+                        if (PINFieldTextHasChanged == false)
+                        {
+                            Parent.Parent.CreditCards.UpdateRecord.PINFieldHasFocus = Parent.Parent.CreditCards.UpdateRecord.PINFieldTextHasChanged = false;
+                        }
+
+                        if (Parent.Parent.CreditCardsPINTextBox.TextBoxControl.IsFocused)
+                        {
+                            CaretIndex = Parent.Parent.CreditCardsPINTextBox.TextBoxControl.SelectionStart;
+                        }
+
+                        Parent.Parent.CreditCardsPINTextBox.HideTextValue = !display_pin_value;
+
+                        if (Parent.Parent.CreditCardsPINTextBox.TextBoxControl.IsFocused)
+                        {
+                            Parent.Parent.CreditCards.UpdateRecord.PINFieldHasFocus = true;
+                            Parent.Parent.CreditCardsPINTextBox.TextBoxControl.SelectionStart = CaretIndex;
+                        }
+
+                        Parent.Parent.CreditCards.UpdateRecord.PINFieldTextHasChanged = PINFieldTextHasChanged;
+                    }
+                }
+
+                #region CRUD
+
+                public bool Add()
+                {
+                    BusinessLogic.CreditCardInfo Record = new BusinessLogic.CreditCardInfo(Parent.Records);
+
+                    string NewRecordName = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_Name_textbox.Text).Trim();
+
+                    if (CheckIfRecordAlreadyExistsWithName(NewRecordName))
+                    {
+                        IndicateRecordWithNameAlreadyExists();
+
+                        return false;
+                    }
+
+                    if (string.IsNullOrEmpty(NewRecordName))
+                    {
+                        IndicateAtLeastNameFieldMustBePopulated();
+
+                        return false;
+                    }
+
+                    Record.Name = NewRecordName;
+                    Record.CreditCardNumber = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CreditCardNumber_textbox.Text).Trim();
+                    Record.PaymentType = GetPaymentTypeValue();
+                    Record.PaymentTypeOther = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Text).Trim();
+                    Record.ExpirationDateMonth = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_ExpirationDate_Month_textbox.Text).Trim();
+                    Record.ExpirationDateYear = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_ExpirationDate_Year_textbox.Text).Trim();
+                    Record.CSC = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CSC_textbox.Text).Trim();
+                    Record.PIN = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsPINTextBox.ActualText).Trim();
+                    Record.CardholderName = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CardholderName_textbox.Text).Trim();
+                    Record.BillingAddressLine1 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine1_textbox.Text).Trim();
+                    Record.BillingAddressLine2 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine2_textbox.Text).Trim();
+                    Record.BillingAddressLine3 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine3_textbox.Text).Trim();
+                    Record.City = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_City_textbox.Text).Trim();
+                    Record.State = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_State_textbox.Text).Trim();
+                    Record.ZipCode = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_Zip_textbox.Text).Trim();
+                    Record.TelephoneNumber = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_TelephoneNumber_textbox.Text).Trim();
+                    Record.Email = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_Email_textbox.Text).Trim();
+                    Record.Note = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsNoteTextBox.ActualText).Trim();
+
+                    Record.DataHasBeenChanged = true;
+                    Parent.Records.DateTimeOfUpdate = DateTime.Now;
+
+                    Parent.Parent.StatusBarManager.DataSavingMode = ManageStatusBar.DataSavingValues.SavePending;
+
+                    Parent.Records.Add(Record);
+
+                    RecordBeingAdded = false;
+
+                    RecordJustAdded = true;
+
+                    ListBoxItem Item = new ListBoxItem();
+                    Item.Content = NewRecordName;
+                    Parent.Parent.CreditCardsCanvas_Names_listbox.Items.Add(Item);
+
+                    Parent.Records.CurrentIndex = Parent.Parent.CreditCardsCanvas_Names_listbox.SelectedIndex = Parent.Parent.CreditCardsCanvas_Names_listbox.Items.Count - 1;
+
+                    Parent.UpdateCurrentRecordNumberIndicator(Parent.Parent.CreditCardsCanvas_Names_listbox.SelectedIndex);
+
+                    RecordJustAdded = false;
+
+                    return true;
+                }
+
+                private bool CheckIfRecordAlreadyExistsWithName(string Name)
+                {
+                    bool RecordAlreadyExistsWithName = false;
+
+                    foreach (BusinessLogic.CreditCardInfo Record in Parent.Records)
+                    {
+                        if (string.Equals(Record.Name, Name, StringComparison.OrdinalIgnoreCase))
+                        {
+                            RecordAlreadyExistsWithName = true;
+                            break;
+                        }
+                    }
+
+                    return RecordAlreadyExistsWithName;
+                }
+
+                private bool CheckIfRecordAlreadyExistsWithName(string Name, int ItemListPositionToIgnore)
+                {
+                    bool RecordAlreadyExistsWithName = false;
+
+                    for (int i = 0; i <= Parent.Records.Count - 1; i++)
+                    {
+                        if (i == ItemListPositionToIgnore)
+                            continue;
+
+                        else if (string.Equals(Parent.Records[i].Name, Name, StringComparison.OrdinalIgnoreCase))
+                        {
+                            RecordAlreadyExistsWithName = true;
+                            break;
+                        }
+                    }
+
+                    return RecordAlreadyExistsWithName;
+                }
+
+                private void IndicateRecordWithNameAlreadyExists()
+                {
+                    CustomMessageBox dialog = new CustomMessageBox()
+                    {
+                        Owner = Parent.Parent,
+                        Message = "A record already exists with the Name you are trying to assign to the new record you are creating. Please assign another Name to your record, or press the Esc key to undo creating your new record, after you close this dialog.",
+                        Caption = "Record Already Exists With Name",
+                        Buttons = CustomMessageBox.MessageBoxButton.OK,
+                        Image = CustomMessageBox.MessageBoxImage.Warning,
+                        WideWindow = true
+                    };
+
+                    dialog.ShowDialog();
+                }
+
+                private void IndicateAtLeastNameFieldMustBePopulated()
+                {
+                    CustomMessageBox dialog = new CustomMessageBox()
+                    {
+                        Owner = Parent.Parent,
+                        Message = "For your record to be valid, you must assign a value to its Name field.",
+                        Caption = "Must Assign Value To Name Field",
+                        Buttons = CustomMessageBox.MessageBoxButton.OK,
+                        Image = CustomMessageBox.MessageBoxImage.Warning
+                    };
+
+                    dialog.ShowDialog();
+                }
+
+                public bool Update()
+                {
+                    BusinessLogic.CreditCardInfo Record = Parent.Records.GetRecord(Parent.Records.CurrentIndex);
+
+                    string UpdateRecordName = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_Name_textbox.Text).Trim();
+
+                    if (CheckIfRecordAlreadyExistsWithName(UpdateRecordName, Parent.Records.CurrentIndex))
+                    {
+                        IndicateRecordWithNameAlreadyExists();
+
+                        return false;
+                    }
+
+                    if (string.IsNullOrEmpty(UpdateRecordName))
+                    {
+                        IndicateAtLeastNameFieldMustBePopulated();
+
+                        return false;
+                    }
+
+                    Record.Name = UpdateRecordName;
+                    Record.CreditCardNumber = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CreditCardNumber_textbox.Text).Trim();
+                    Record.PaymentType = GetPaymentTypeValue();
+                    Record.PaymentTypeOther = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Text).Trim();
+                    Record.ExpirationDateMonth = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_ExpirationDate_Month_textbox.Text).Trim();
+                    Record.ExpirationDateYear = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_ExpirationDate_Year_textbox.Text).Trim();
+                    Record.CSC = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CSC_textbox.Text).Trim();
+                    Record.PIN = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsPINTextBox.ActualText).Trim();
+                    Record.CardholderName = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CardholderName_textbox.Text).Trim();
+                    Record.BillingAddressLine1 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine1_textbox.Text).Trim();
+                    Record.BillingAddressLine2 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine2_textbox.Text).Trim();
+                    Record.BillingAddressLine3 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine3_textbox.Text).Trim();
+                    Record.City = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_City_textbox.Text).Trim();
+                    Record.State = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_State_textbox.Text).Trim();
+                    Record.ZipCode = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_Zip_textbox.Text).Trim();
+                    Record.TelephoneNumber = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_TelephoneNumber_textbox.Text).Trim();
+                    Record.Email = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_Email_textbox.Text).Trim();
+                    Record.Note = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsNoteTextBox.ActualText).Trim();
+
+                    Record.DataHasBeenChanged = true;
+                    Parent.Records.DateTimeOfUpdate = DateTime.Now;
+
+                    ListBoxItem Item = (ListBoxItem)Parent.Parent.CreditCardsCanvas_Names_listbox.Items[Parent.Records.CurrentIndex];
+                    Item.Content = UpdateRecordName;
+
+                    Parent.Records.DataHasBeenChanged = true;
+                    Parent.Parent.StatusBarManager.DataSavingMode = ManageStatusBar.DataSavingValues.SavePending;
+
+                    return true;
+                }
+                #endregion
+
+                #region DISPLAY
+
+                public void MoveToRecord(int RecordIndex)
+                {
+                    BusinessLogic.CreditCardInfo Record = Parent.Records.GetRecord(RecordIndex);
+
+                    if (Record != null)
+                        DisplayRecord(Record);
+                }
+
+                public void DisplayRecord(BusinessLogic.CreditCardInfo Record)
+                {
+                    ClearControls();
+
+                    Parent.Parent.CreditCardsCanvas_Name_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.Name);
+                    Parent.Parent.CreditCardsCanvas_CreditCardNumber_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.CreditCardNumber);
+                    SetPaymentTypeValue(Record.PaymentType);
+                    Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.PaymentTypeOther);
+                    Parent.Parent.CreditCardsCanvas_ExpirationDate_Month_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.ExpirationDateMonth);
+                    Parent.Parent.CreditCardsCanvas_ExpirationDate_Year_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.ExpirationDateYear);
+                    Parent.Parent.CreditCardsCanvas_CSC_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.CSC);
+                    Parent.Parent.CreditCardsPINTextBox.ActualText = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.PIN);
+                    Parent.Parent.CreditCardsCanvas_CardholderName_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.CardholderName);
+                    Parent.Parent.CreditCardsCanvas_BillingAddressLine1_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.BillingAddressLine1);
+                    Parent.Parent.CreditCardsCanvas_BillingAddressLine2_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.BillingAddressLine2);
+                    Parent.Parent.CreditCardsCanvas_BillingAddressLine3_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.BillingAddressLine3);
+                    Parent.Parent.CreditCardsCanvas_City_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.City);
+                    Parent.Parent.CreditCardsCanvas_State_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.State);
+                    Parent.Parent.CreditCardsCanvas_Zip_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.ZipCode);
+                    Parent.Parent.CreditCardsCanvas_TelephoneNumber_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.TelephoneNumber);
+                    Parent.Parent.CreditCardsCanvas_Email_textbox.Text = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.Email);
+                    Parent.Parent.CreditCardsNoteTextBox.ActualText = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Record.Note);
+                }
+                #endregion
+
+                #region CONTROLS
+
+                public void ClearControls()
+                {
+                    Parent.UpdateRecord.ResetFlags(false);
+                    Parent.Parent.CreditCardsCanvas_Name_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_CreditCardNumber_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_ExpirationDate_Month_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_ExpirationDate_Year_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_CSC_textbox.Text = "";
+                    Parent.Parent.CreditCardsPINTextBox.ActualText = "";
+                    Parent.Parent.CreditCardsCanvas_CardholderName_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_BillingAddressLine1_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_BillingAddressLine2_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_BillingAddressLine3_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_City_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_State_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_Zip_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_TelephoneNumber_textbox.Text = "";
+                    Parent.Parent.CreditCardsCanvas_Email_textbox.Text = "";
+                    Parent.Parent.CreditCardsNoteTextBox.ActualText = "";
+                }
+
+                public void SetPaymentTypeValue(BusinessLogic.CreditCardInfo.PaymentTypeOptions PaymentType)
+                {
+                    Parent.Parent.Settings.CreditCardsData.SelectionChangeInitiatedByCode = true;
+                    Parent.Parent.CreditCardsCanvas_PaymentType_combobox.SelectedIndex = (int)PaymentType;
+                    Parent.Parent.Settings.CreditCardsData.SelectionChangeInitiatedByCode = false;
+                }
+
+                private BusinessLogic.CreditCardInfo.PaymentTypeOptions GetPaymentTypeValue()
+                {
+                    return (BusinessLogic.CreditCardInfo.PaymentTypeOptions)Parent.Parent.CreditCardsCanvas_PaymentType_combobox.SelectedIndex;
+                }
+
+                public string GetFormalPaymentType()
+                {
+                    string FormalPaymentType = "";
+
+                    switch (GetPaymentTypeValue())
+                    {
+                        case BusinessLogic.CreditCardInfo.PaymentTypeOptions.Visa: FormalPaymentType = "Visa"; break;
+                        case BusinessLogic.CreditCardInfo.PaymentTypeOptions.MasterCard: FormalPaymentType = "MasterCard"; break;
+                        case BusinessLogic.CreditCardInfo.PaymentTypeOptions.AmericanExpress: FormalPaymentType = "American Express"; break;
+                        case BusinessLogic.CreditCardInfo.PaymentTypeOptions.Discover: FormalPaymentType = "Discover"; break;
+                        case BusinessLogic.CreditCardInfo.PaymentTypeOptions.Other: FormalPaymentType = "Other"; break;
+                    }
+
+                    return FormalPaymentType;
+                }
+
+                public void AutoSetPaymentTypeOtherTextBoxVisibility()
+                {
+                    if (Parent.Scroller.SecondRow.RowVisibiliy == Visibility.Visible && Parent.Parent.CreditCardsCanvas_PaymentType_combobox.SelectedIndex == 4) Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Visibility = Visibility.Visible; else Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Visibility = Visibility.Hidden;
+                }
+
+                public void AutoSetCopyPaymentTypeOtherFieldCommandVisibility()
+                {
+                    if (Parent.Parent.DataBeingDisplayed != MainWindow.DisplayableData.CreditCards) return;
+
+                    if (Parent.Parent.CreditCardsCanvas_PaymentType_combobox.SelectedIndex == 4) Parent.Parent.CopyPaymentTypeOther_ribbonsplitmenuitem.Visibility = Visibility.Visible; else Parent.Parent.CopyPaymentTypeOther_ribbonsplitmenuitem.Visibility = Visibility.Collapsed;
+                }
+                #endregion
+
+                #region BULK RECORDS OPERATIONS
+
+                public void LoadRecords()
+                {
+                    ClearControls();
+                    Parent.Parent.CreditCardsCanvas_Names_listbox.Items.Clear();
+
+                    if (Parent.Records.Count == 0)
+                    {
+                        Parent.DisableAndClearControls(true);
+                        Parent.UpdateCurrentRecordNumberIndicatorForZeroRecords();
+                    }
+                    else
+                    {
+                        Parent.EnableControls();
+
+                        RecordBeingAdded = RecordBeingUpdated = false;
+
+                        Parent.Records.Sorter.SortRecords();
+
+                        Parent.Records.ResetDataHasChangedFlagInRecordsAndCollection();
+
+                        ListBoxItem Item;
+                        foreach (BusinessLogic.CreditCardInfo Record in Parent.Records)
+                        {
+                            Item = new ListBoxItem();
+                            Item.Content = Record.Name;
+                            Parent.Parent.CreditCardsCanvas_Names_listbox.Items.Add(Item);
+                        }
+
+                        Parent.Parent.CreditCardsCanvas_Names_listbox.SelectedIndex = 0;
+                    }
+                }
+
+                public bool SaveCurrentRecord(bool SetFocusOnListBox)
+                {
+                    bool SuccessfulWrapUp = true;
+
+                    if (RecordBeingAdded)
+                    {
+                        if (Add())
+                        {
+                            Parent.DisableControlsForAddingRecord = false;
+                            ResetCurrentControlHasFocusFlag();
+                        }
+                        else
+                            SuccessfulWrapUp = false;
+                    }
+                    else if (RecordBeingUpdated)
+                    {
+                        if (Update())
+                        {
+                            Parent.DisableControlsForUpdatingRecord = false;
+
+                            RecordBeingUpdated = false;
+
+                            Parent.UpdateRecord.ResetFlags(SetFocusOnListBox);
+
+                            ResetCurrentControlHasFocusFlag();
+                        }
+                        else
+                            SuccessfulWrapUp = false;
+                    }
+
+                    return SuccessfulWrapUp;
+                }
+
+                public void ClearCurrentRecord()
+                {
+                    if (RecordBeingAdded)
+                    {
+                        Parent.DisableControlsForAddingRecord = false;
+                    }
+                    else if (RecordBeingUpdated)
+                    {
+                        Parent.DisableControlsForUpdatingRecord = false;
+                        Parent.UpdateRecord.ResetFlags(true);
+                    }
+
+                    if (RecordBeingAdded || RecordBeingUpdated)
+                    {
+                        ClearControls();
+
+                        if (Parent.Records.Count > 0)
+                            DisplayRecord(Parent.Records[Parent.Records.CurrentIndex]);
+
+                        Parent.Parent.CreditCardsCanvas_Names_listbox.Focus();
+
+                        RecordBeingAdded = false;
+                        RecordBeingUpdated = false;
+
+                        ResetCurrentControlHasFocusFlag();
+                    }
+                }
+
+                private void ResetCurrentControlHasFocusFlag()
+                {
+                    IInputElement FocusedControl = Keyboard.FocusedElement;
+
+                    FrameworkElement FocusedControlElement = FocusedControl as FrameworkElement;
+
+                    if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_Name_textbox.Name)
+                        Parent.UpdateRecord.NameFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_CreditCardNumber_textbox.Name)
+                        Parent.UpdateRecord.CreditCardNumberFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_PaymentType_combobox.Name)
+                        Parent.UpdateRecord.PaymentTypeFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Name)
+                        Parent.UpdateRecord.PaymentTypeOtherFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_ExpirationDate_Month_textbox.Name)
+                        Parent.UpdateRecord.ExpirationDateMonthFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_ExpirationDate_Year_textbox.Name)
+                        Parent.UpdateRecord.ExpirationDateYearFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_CSC_textbox.Name)
+                        Parent.UpdateRecord.CSCFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_PIN_textbox.Name)
+                        Parent.UpdateRecord.PINFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_CardholderName_textbox.Name)
+                        Parent.UpdateRecord.CardholderNameFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_BillingAddressLine1_textbox.Name)
+                        Parent.UpdateRecord.BillingAddressLine1FieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_BillingAddressLine2_textbox.Name)
+                        Parent.UpdateRecord.BillingAddressLine2FieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_BillingAddressLine3_textbox.Name)
+                        Parent.UpdateRecord.BillingAddressLine3FieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_City_textbox.Name)
+                        Parent.UpdateRecord.CityFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_State_textbox.Name)
+                        Parent.UpdateRecord.StateFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_Zip_textbox.Name)
+                        Parent.UpdateRecord.ZipCodeFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_TelephoneNumber_textbox.Name)
+                        Parent.UpdateRecord.TelephoneNumberFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_Email_textbox.Name)
+                        Parent.UpdateRecord.EmailFieldHasFocus = true;
+                    else if (FocusedControlElement.Name == Parent.Parent.CreditCardsNoteTextBox.TextBoxControl.Name)
+                        Parent.UpdateRecord.NoteFieldHasFocus = true;
+                }
+
+                public bool DeleteCurrentRecord()
+                {
+                    bool SuccessfulWrapUp = false;
+
+                    RecordBeingDeleted = true;
+
+                    if (DeleteRecordMessagePrompt() == CustomMessageBox.Selection.Yes)
+                    {
+                        Parent.Records.RemoveAt(Parent.Records.CurrentIndex);
+
+                        Parent.Records.DateTimeOfUpdate = DateTime.Now;
+
+                        Parent.Records.DataHasBeenChanged = true;
+
+                        Parent.Parent.StatusBarManager.DataSavingMode = ManageStatusBar.DataSavingValues.SavePending;
+
+                        Parent.Parent.CreditCardsCanvas_Names_listbox.Items.RemoveAt(Parent.Records.CurrentIndex);
+
+                        if (Parent.Parent.CreditCardsCanvas_Names_listbox.Items.Count == 0)
+                        {
+                            Parent.DisableAndClearControls(true);
+                            Parent.UpdateCurrentRecordNumberIndicatorForZeroRecords();
+                        }
+
+                        if (Parent.Parent.CreditCardsCanvas_Names_listbox.Items.Count - 1 >= Parent.Records.CurrentIndex)
+                            Parent.Parent.CreditCardsCanvas_Names_listbox.SelectedIndex = Parent.Records.CurrentIndex;
+                        else if (Parent.Parent.CreditCardsCanvas_Names_listbox.Items.Count > 0)
+                            Parent.Parent.CreditCardsCanvas_Names_listbox.SelectedIndex = Parent.Records.CurrentIndex = Parent.Parent.CreditCardsCanvas_Names_listbox.Items.Count - 1;
+
+                        RecordBeingDeleted = false;
+                        SuccessfulWrapUp = true;
+
+                        return SuccessfulWrapUp;
+                    }
+
+                    RecordBeingDeleted = false;
+                    return SuccessfulWrapUp;
+                }
+
+                private CustomMessageBox.Selection DeleteRecordMessagePrompt()
+                {
+                    CustomMessageBox dialog = new CustomMessageBox()
+                    {
+                        Owner = Parent.Parent,
+                        Message = "Are you sure you would like to delete this record?",
+                        Caption = "Delete Record",
+                        Buttons = CustomMessageBox.MessageBoxButton.YesNo,
+                        Image = CustomMessageBox.MessageBoxImage.Warning
+                    };
+
+                    dialog.ShowDialog();
+                    return dialog.SelectionResult;
+                }
+
+                public void SortRecords()
+                {
+                    Parent.Parent.CreditCards.Records.Sorter.SortRecords();
+
+                    Parent.Parent.CreditCards.UpdateRecord.ResetFlags(true);
+
+                    LoadRecords();
+                }
+                #endregion
             }
 
             public class ScrollElements
