@@ -139,23 +139,7 @@ namespace DC_Password_Saver
                     }
 
                     Record.Name = NewRecordName;
-                    Record.CreditCardNumber = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CreditCardNumber_textbox.Text).Trim();
-                    Record.PaymentType = GetPaymentTypeValue();
-                    Record.PaymentTypeOther = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Text).Trim();
-                    Record.ExpirationDateMonth = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_ExpirationDate_Month_textbox.Text).Trim();
-                    Record.ExpirationDateYear = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_ExpirationDate_Year_textbox.Text).Trim();
-                    Record.CSC = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CSC_textbox.Text).Trim();
-                    Record.PIN = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsPINTextBox.ActualText).Trim();
-                    Record.CardholderName = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CardholderName_textbox.Text).Trim();
-                    Record.BillingAddressLine1 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine1_textbox.Text).Trim();
-                    Record.BillingAddressLine2 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine2_textbox.Text).Trim();
-                    Record.BillingAddressLine3 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine3_textbox.Text).Trim();
-                    Record.City = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_City_textbox.Text).Trim();
-                    Record.State = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_State_textbox.Text).Trim();
-                    Record.ZipCode = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_Zip_textbox.Text).Trim();
-                    Record.TelephoneNumber = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_TelephoneNumber_textbox.Text).Trim();
-                    Record.Email = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_Email_textbox.Text).Trim();
-                    Record.Note = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsNoteTextBox.ActualText).Trim();
+                    SetRecordFieldsFromControls(Record);
 
                     Record.DataHasBeenChanged = true;
                     Parent.Records.DateTimeOfUpdate = DateTime.Now;
@@ -266,23 +250,7 @@ namespace DC_Password_Saver
                     }
 
                     Record.Name = UpdateRecordName;
-                    Record.CreditCardNumber = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CreditCardNumber_textbox.Text).Trim();
-                    Record.PaymentType = GetPaymentTypeValue();
-                    Record.PaymentTypeOther = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Text).Trim();
-                    Record.ExpirationDateMonth = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_ExpirationDate_Month_textbox.Text).Trim();
-                    Record.ExpirationDateYear = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_ExpirationDate_Year_textbox.Text).Trim();
-                    Record.CSC = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CSC_textbox.Text).Trim();
-                    Record.PIN = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsPINTextBox.ActualText).Trim();
-                    Record.CardholderName = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CardholderName_textbox.Text).Trim();
-                    Record.BillingAddressLine1 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine1_textbox.Text).Trim();
-                    Record.BillingAddressLine2 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine2_textbox.Text).Trim();
-                    Record.BillingAddressLine3 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine3_textbox.Text).Trim();
-                    Record.City = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_City_textbox.Text).Trim();
-                    Record.State = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_State_textbox.Text).Trim();
-                    Record.ZipCode = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_Zip_textbox.Text).Trim();
-                    Record.TelephoneNumber = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_TelephoneNumber_textbox.Text).Trim();
-                    Record.Email = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_Email_textbox.Text).Trim();
-                    Record.Note = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsNoteTextBox.ActualText).Trim();
+                    SetRecordFieldsFromControls(Record);
 
                     Record.DataHasBeenChanged = true;
                     Parent.Records.DateTimeOfUpdate = DateTime.Now;
@@ -333,6 +301,28 @@ namespace DC_Password_Saver
                 #endregion
 
                 #region CONTROLS
+
+                // The fields after the name, as the controls show them (Add and Update)
+                private void SetRecordFieldsFromControls(BusinessLogic.CreditCardInfo Record)
+                {
+                    Record.CreditCardNumber = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CreditCardNumber_textbox.Text).Trim();
+                    Record.PaymentType = GetPaymentTypeValue();
+                    Record.PaymentTypeOther = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Text).Trim();
+                    Record.ExpirationDateMonth = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_ExpirationDate_Month_textbox.Text).Trim();
+                    Record.ExpirationDateYear = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_ExpirationDate_Year_textbox.Text).Trim();
+                    Record.CSC = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CSC_textbox.Text).Trim();
+                    Record.PIN = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsPINTextBox.ActualText).Trim();
+                    Record.CardholderName = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_CardholderName_textbox.Text).Trim();
+                    Record.BillingAddressLine1 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine1_textbox.Text).Trim();
+                    Record.BillingAddressLine2 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine2_textbox.Text).Trim();
+                    Record.BillingAddressLine3 = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_BillingAddressLine3_textbox.Text).Trim();
+                    Record.City = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_City_textbox.Text).Trim();
+                    Record.State = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_State_textbox.Text).Trim();
+                    Record.ZipCode = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_Zip_textbox.Text).Trim();
+                    Record.TelephoneNumber = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_TelephoneNumber_textbox.Text).Trim();
+                    Record.Email = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsCanvas_Email_textbox.Text).Trim();
+                    Record.Note = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.CreditCardsNoteTextBox.ActualText).Trim();
+                }
 
                 public void ClearControls()
                 {
