@@ -11,8 +11,8 @@ namespace DC_Password_Saver
         {
             MainWindow mainWindow = new MainWindow();
 
-            // The window's constructor shuts the program down when no licence is valid
-            if (!Dispatcher.HasShutdownStarted) mainWindow.Show();
+            // The window's constructor shuts the program down, before choosing a login screen, when no licence is valid
+            if (mainWindow.UserAccounts.Login.LoginScreen.Show != DC_Password_Saver.MainWindow.UserAccountsCanvas.LoginService.LoginScreenType.None) mainWindow.Show();
         }
     }
 }

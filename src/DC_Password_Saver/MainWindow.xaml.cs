@@ -453,7 +453,7 @@ namespace DC_Password_Saver
             SmartSaveCurrentRecord();
             if (DataManager.DataWaitingToBeSaved)
             {
-                StoreData(false, true);
+                StoreData(false, false);
             }
             ApplicationClosing = false;
         }

@@ -137,7 +137,7 @@ namespace DC_Password_Saver
       DNALicenseManager = new ManageLicense(this);
 
       // Quick check to ensure at least one license is still valid at this point. Normally performed during the InitialLoginScreen > LogIn menu item method as well.
-      if(!VerifyLicense()) { Application.Current.Shutdown(); return; }
+      if(!VerifyLicense()) { this.Closing -= MainWindow_Closing; Application.Current.Shutdown(); return; }
 
       ConfigureResizeTextBoxControlsManager();
 

@@ -394,9 +394,6 @@ namespace DC_Password_Saver
 								}
 							}
 						}
-
-					// Re-enable autosave, also when the password change did not go through
-					Parent.Parent.DataManager.AutoSaveTimer.DisableAutoSave = false;
 				}
 
 				public void SetFlagsToSaveAllDataThatIsEncrypted()

@@ -894,9 +894,6 @@ namespace DC_Password_Saver
                             Parent.Parent.DataManager.AutoSaveTimer.DisableAutoSave = false;
                         }
                     }
-
-                    // Reenabling autosave, also when the login did not go through.
-                    Parent.Parent.DataManager.AutoSaveTimer.DisableAutoSave = false;
                 }
 
                 /// <summary>
@@ -961,9 +958,6 @@ namespace DC_Password_Saver
                         // Reenabling autosave.
                         Parent.Parent.DataManager.AutoSaveTimer.DisableAutoSave = false;
                     }
-
-                    // Reenabling autosave, also when the login did not go through.
-                    Parent.Parent.DataManager.AutoSaveTimer.DisableAutoSave = false;
                 }
             } // End of LoginService inner class
         } // End of UserAccountsCanvas inner class
