@@ -185,6 +185,9 @@ namespace DC_Password_Saver
 
         private void SortRecords_ribbonbutton_Click(object sender, RoutedEventArgs e)
         {
+            // Sorting reloads the list, which clears the changed flags: store the changed data first, as switching screens does
+            StoreData(true, false);
+
             if (DataBeingDisplayed == DisplayableData.Passwords) Passwords.RecordsManager.SortRecords();
             else if (DataBeingDisplayed == DisplayableData.CreditCards) CreditCards.RecordsManager.SortRecords();
             else if (DataBeingDisplayed == DisplayableData.Banks) Banks.RecordsManager.SortRecords();
@@ -209,6 +212,11 @@ namespace DC_Password_Saver
             EditCategories EditCategoriesDialog = new EditCategories { Owner = this };
 
             EditCategoriesDialog.Initialize();
+
+            // As if typed into the categories box: a displayed record becomes a record being modified
+            if (DataBeingDisplayed == DisplayableData.Passwords) Passwords.UpdateRecord.CategoriesFieldHasFocus = true;
+            else if (DataBeingDisplayed == DisplayableData.GeneralNotes) GeneralNotes.UpdateRecord.CategoriesFieldHasFocus = true;
+
             EditCategoriesDialog.ShowDialog();
 
             // The dialog marks a changed category list with DataJustChanged; the combo box is rebuilt from it

@@ -553,6 +553,9 @@ namespace DC_Password_Saver
                         Parent.Parent.GeneralNotesCanvas_Categories_textbox.Text =
                             NewRecord.Categories = cbi.Content.ToString().Trim();
                     }
+                    else if (ShowAllRecords)
+                        NewRecord.Categories = StringFunctions.AutoReturnEmptyStringForNull(
+                            Parent.Parent.GeneralNotesCanvas_Categories_textbox.Text).Trim();
 
                     NewRecord.Note = StringFunctions.AutoReturnEmptyStringForNull(
                         Parent.Parent.GeneralNotesNoteTextBox.ActualText).Trim();

@@ -588,6 +588,7 @@ namespace DC_Password_Saver
                         ComboBoxItem CategoryComboBoxItem = (ComboBoxItem)Parent.Parent.PasswordsCanvas_Category_combobox.SelectedItem;
                         Parent.Parent.PasswordsCanvas_Categories_textbox.Text = NewRecord.Categories = CategoryComboBoxItem.Content.ToString().Trim();
                     }
+                    else if (ShowAllRecords) NewRecord.Categories = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.PasswordsCanvas_Categories_textbox.Text).Trim();
 
                     NewRecord.Note = BusinessLogic.StringFunctions.AutoReturnEmptyStringForNull(Parent.Parent.PasswordsNoteTextBox.ActualText).Trim();
 
