@@ -265,29 +265,19 @@ namespace DC_Password_Saver
                 if (DataConflictMessagePromptResult == CustomMessageBox.Selection.OnlineHelp) CallDataConflictOnlineHelp();
             }
 
-            ShowAllRecords_ribboncheckbox.IsChecked = Settings.PasswordsData.ShowAllRecords;
-
             if (!Settings.PasswordsData.ShowAllRecords)
             {
                if (string.IsNullOrEmpty(Settings.PasswordsData.CurrentCategory)) Settings.PasswordsData.CurrentCategory = Passwords.Categories[0];
-               Passwords.CurrentRecords = Passwords.Records.GetSubset(Settings.PasswordsData.CurrentCategory);
-            }
-            else
-            {
-                Passwords.CurrentRecords = Passwords.Records;
-                Passwords.CurrentRecords.Sorter.SortRecords();
             }
 
             if (!Settings.GeneralNotesData.ShowAllRecords)
             {
                if (string.IsNullOrEmpty(Settings.GeneralNotesData.CurrentCategory)) Settings.GeneralNotesData.CurrentCategory = GeneralNotes.Categories[0];
-               GeneralNotes.CurrentRecords = GeneralNotes.Records.GetSubset(Settings.GeneralNotesData.CurrentCategory);
             }
-            else
-            {
-                GeneralNotes.CurrentRecords = GeneralNotes.Records;
-                GeneralNotes.CurrentRecords.Sorter.SortRecords();
-            }
+
+            // Each screen's flag, list and category combo follow this user's settings; the shared check box follows the screen displayed next
+            Passwords.RecordsManager.ShowAllRecords = Settings.PasswordsData.ShowAllRecords;
+            GeneralNotes.RecordsManager.ShowAllRecords = Settings.GeneralNotesData.ShowAllRecords;
 
             Settings.DataHasBeenChanged = false;
 
