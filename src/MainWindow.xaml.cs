@@ -1424,10 +1424,12 @@ namespace DC_Password_Saver
             UserAccountsCanvas_Owner_checkbox.Name = "UserAccountsCanvas_Owner_checkbox";
             UserAccountsCanvas_Owner_checkbox.Content = "Owner";
             AddToCanvas(UserAccounts_canvas, UserAccountsCanvas_Owner_checkbox, 224, 56);
+            UserAccountsCanvas_Owner_checkbox.IsEnabled = false;
             UserAccountsCanvas_User_checkbox = new CheckBox();
             UserAccountsCanvas_User_checkbox.Name = "UserAccountsCanvas_User_checkbox";
             UserAccountsCanvas_User_checkbox.Content = "User";
             AddToCanvas(UserAccounts_canvas, UserAccountsCanvas_User_checkbox, 224, 78);
+            UserAccountsCanvas_User_checkbox.IsEnabled = false;
 
             Main_dockpanel = new DockPanel();
             Main_dockpanel.Name = "Main_dockpanel";

@@ -44,16 +44,18 @@ namespace DC_Password_Saver.Tests
         {
             string Folder = Directory.CreateTempSubdirectory().FullName;
             string FilesFolder = Directory.CreateDirectory(Path.Combine(Folder, "Main")).FullName;
-            foreach (string FileName in new[] { "EncryptedData_Banks_UserName_Banks.txt", "Settings_UserName_Banks.txt", "EncryptedData_Banks_UserName_Other.txt" })
+            foreach (string FileName in new[] { "EncryptedData_Banks_UserName_Banks.txt", "Settings_UserName_Banks.txt", "EncryptedData_Banks_UserName_Other.txt", "EncryptedData_Banks_UserName_t.txt" })
                 File.WriteAllText(Path.Combine(FilesFolder, FileName), "");
             ManageData DataManager = NewDataManager(Path.Combine(Folder, "Main.dps"));
             UserAccountInfoRecords Users = new UserAccountInfoRecords();
             Users.Add(new UserAccountInfo(Users) { UserName = "Savings", PreviousUserName = "Banks", DataHasBeenChanged = true });
+            Users.Add(new UserAccountInfo(Users) { UserName = "Bob", PreviousUserName = "t", DataHasBeenChanged = true });  // the old name also stands in the extension
 
             DataManager.UserAccounts.UpdateNamesOfUsersEncryptedFiles(Users);
 
-            Assert.Equal(new[] { "EncryptedData_Banks_UserName_Other.txt", "EncryptedData_Banks_UserName_Savings.txt", "Settings_UserName_Savings.txt" },
+            Assert.Equal(new[] { "EncryptedData_Banks_UserName_Bob.txt", "EncryptedData_Banks_UserName_Other.txt", "EncryptedData_Banks_UserName_Savings.txt", "Settings_UserName_Savings.txt" },
                 Directory.GetFiles(FilesFolder).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.All(Users, User => Assert.Null(User.PreviousUserName));  // a later rename starts from the new name
             Directory.Delete(Folder, true);
         }
     }

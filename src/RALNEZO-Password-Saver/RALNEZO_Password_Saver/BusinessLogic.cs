@@ -2413,6 +2413,9 @@ namespace BusinessLogic
                                         System.IO.File.Move(File.FullName, FileNameToBeMoved);
                                     }
                                 }
+
+                                // The files now stand under the user's name
+                                UserAccount.PreviousUserName = null;
                             }
                             catch
                             {
@@ -2449,7 +2452,8 @@ namespace BusinessLogic
                 string NewName = StringFunctions.NormalizeStringValue(NewUserName);
 
                 int Pos = FileName.IndexOf("UserName_") + 9;
-                FileName = FileName.Substring(0, Pos) + FileName.Substring(Pos).Replace(OldName, NewName);
+                int Pos2 = FileName.LastIndexOf(".");
+                FileName = FileName.Substring(0, Pos) + FileName.Substring(Pos, Pos2 - Pos).Replace(OldName, NewName) + FileName.Substring(Pos2);
 
                 return FileName;
 

@@ -166,7 +166,7 @@ namespace DC_Password_Saver
                     }
                     else
                     {
-                        record.PreviousUserName = record.UserName;
+                        if (string.IsNullOrEmpty(record.PreviousUserName)) record.PreviousUserName = record.UserName;
                         record.UserName = UserName;
                         record.Administrator = Parent.Parent.UserAccountsCanvas_Administrator_checkbox.IsChecked.Value;
                         record.Owner = Parent.Parent.UserAccountsCanvas_Owner_checkbox.IsChecked.Value;
