@@ -1,7 +1,7 @@
 // Stand-in for the SharpAESCrypt library (AES Crypt file encryption), which no package registry serves here.
-// Own code: password-based AES-256 encryption of one file into another. The key is derived from the password
-// with PBKDF2 and a random salt; salt, random IV, cipher text and an HMAC-SHA256 over them are kept in the output
-// file, so Decrypt with a wrong password or a damaged file throws instead of writing garbage.
+// Own code: password-based AES-256 encryption of one stream into another. The key is derived from the password
+// with PBKDF2 and a random salt; salt, random IV, cipher text and an HMAC-SHA256 over them are kept in the output,
+// so Decrypt with a wrong password or damaged data throws instead of writing garbage.
 using System.IO;
 using System.Security.Cryptography;
 
@@ -14,7 +14,7 @@ namespace SharpAESCrypt
         private const int MacSize = 32;
         private const int Iterations = 100000;
 
-        public static void Encrypt(string password, string inputFile, string outputFile)
+        public static void Encrypt(string password, Stream input, Stream output)
         {
             byte[] Salt = RandomNumberGenerator.GetBytes(SaltSize);
             byte[] Key = DeriveKey(password, Salt);
@@ -23,28 +23,35 @@ namespace SharpAESCrypt
             {
                 aes.Key = Key[..32];
                 aes.GenerateIV();
-                byte[] CipherText = aes.EncryptCbc(File.ReadAllBytes(inputFile), aes.IV);
+                byte[] CipherText = aes.EncryptCbc(ReadAll(input), aes.IV);
                 byte[] Body = [.. Salt, .. aes.IV, .. CipherText];
-                File.WriteAllBytes(outputFile, [.. Body, .. HMACSHA256.HashData(Key[32..], Body)]);
+                output.Write([.. Body, .. HMACSHA256.HashData(Key[32..], Body)]);
             }
         }
 
-        public static void Decrypt(string password, string inputFile, string outputFile)
+        public static void Decrypt(string password, Stream input, Stream output)
         {
-            byte[] Content = File.ReadAllBytes(inputFile);
-            if (Content.Length < SaltSize + IVSize + MacSize) throw new CryptographicException("The file is not an encrypted file.");
+            byte[] Content = ReadAll(input);
+            if (Content.Length < SaltSize + IVSize + MacSize) throw new CryptographicException("The data is not encrypted data.");
 
             byte[] Body = Content[..^MacSize];
             byte[] Key = DeriveKey(password, Body[..SaltSize]);
 
             if (!CryptographicOperations.FixedTimeEquals(HMACSHA256.HashData(Key[32..], Body), Content[^MacSize..]))
-                throw new CryptographicException("Invalid password or damaged file.");
+                throw new CryptographicException("Invalid password or damaged data.");
 
             using (Aes aes = Aes.Create())
             {
                 aes.Key = Key[..32];
-                File.WriteAllBytes(outputFile, aes.DecryptCbc(Body[(SaltSize + IVSize)..], Body[SaltSize..(SaltSize + IVSize)]));
+                output.Write(aes.DecryptCbc(Body[(SaltSize + IVSize)..], Body[SaltSize..(SaltSize + IVSize)]));
             }
+        }
+
+        private static byte[] ReadAll(Stream input)
+        {
+            MemoryStream Content = new MemoryStream();
+            input.CopyTo(Content);
+            return Content.ToArray();
         }
 
         // 32 bytes of AES key followed by 32 bytes of HMAC key.

@@ -58,5 +58,45 @@ namespace DC_Password_Saver.Tests
             Assert.All(Users, User => Assert.Null(User.PreviousUserName));  // a later rename starts from the new name
             Directory.Delete(Folder, true);
         }
+
+        [Fact]
+        public void ARenameThatCannotMoveAFileLeavesTheUserAndItsFilesUnderTheOldName()
+        {
+            string Folder = Directory.CreateTempSubdirectory().FullName;
+            string FilesFolder = Directory.CreateDirectory(Path.Combine(Folder, "Main")).FullName;
+            foreach (string FileName in new[] { "EncryptedData_Banks_UserName_Ann.txt", "Settings_UserName_Ann.txt", "Settings_UserName_Bea.txt" })  // Bea's file is left from a former user
+                File.WriteAllText(Path.Combine(FilesFolder, FileName), "");
+            ManageData DataManager = NewDataManager(Path.Combine(Folder, "Main.dps"));
+            UserAccountInfoRecords Users = new UserAccountInfoRecords();
+            Users.Add(new UserAccountInfo(Users) { UserName = "Bea", PreviousUserName = "Ann", DataHasBeenChanged = true });
+
+            DataManager.UserAccounts.UpdateNamesOfUsersEncryptedFiles(Users);
+
+            Assert.Equal(new[] { "EncryptedData_Banks_UserName_Ann.txt", "Settings_UserName_Ann.txt", "Settings_UserName_Bea.txt" },
+                Directory.GetFiles(FilesFolder).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Equal("Ann", Users[0].UserName);
+            Assert.StartsWith("Ann\u000C", DataManager.UserAccounts.Data.Value);  // the user list that the save writes
+            Directory.Delete(Folder, true);
+        }
+
+        [Fact]
+        public void AUserLogsInWithThePasswordThatEncryptedItsInitialData()
+        {
+            string Folder = Directory.CreateTempSubdirectory().FullName;
+            ManageData DataManager = NewDataManager(Path.Combine(Folder, "Main.dps"));
+            DataManager.DataSync = (ManageData.ManageDataSynchronization)RuntimeHelpers.GetUninitializedObject(typeof(ManageData.ManageDataSynchronization));
+            UserAccountInfoRecords Users = new UserAccountInfoRecords();
+            Users.Add(new UserAccountInfo(Users) { UserName = "Ann", Owner = true });
+            Users.DataHasBeenChanged = true;
+            DataManager.UserAccounts.StoreUserAccountsData(Users);
+            File.WriteAllText(Path.Combine(Folder, "Main.dps"), DataManager.UserAccounts.Data.Value);
+            DataManager.CurrentUser = new ManageData.User { UserName = "Ann", Password = "twelve characters" };
+            DataManager.EncryptInitialData();
+
+            Assert.Equal(ManageData.ManageUserAccountsData.Authentication.UserNotAuthenticated, DataManager.UserAccounts.AuthenticateUser("Ann", "another password"));
+            Assert.Equal(ManageData.ManageUserAccountsData.Authentication.UserAuthenticated, DataManager.UserAccounts.AuthenticateUser("Ann", "twelve characters"));
+            Assert.True(DataManager.CurrentUser.Owner);
+            Directory.Delete(Folder, true);
+        }
     }
 }

@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using System.Text;
 
 
 namespace BusinessLogic
@@ -255,7 +256,8 @@ namespace BusinessLogic
             // Display "Data Has Been Saved" message with background priority
             await System.Windows.Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
             {
-                Parent.StatusBarManager.DataSavingMode = DC_Password_Saver.MainWindow.ManageStatusBar.DataSavingValues.NotSaving;
+                // Data that could not be written is still waiting to be saved
+                Parent.StatusBarManager.DataSavingMode = DataWaitingToBeSaved ? DC_Password_Saver.MainWindow.ManageStatusBar.DataSavingValues.SavePending : DC_Password_Saver.MainWindow.ManageStatusBar.DataSavingValues.NotSaving;
 
                 UserAccounts.UpdateCurrentUserUserName(Parent.UserAccounts.Records);
 
@@ -353,6 +355,8 @@ namespace BusinessLogic
             }
             catch
             {
+                // Not saved: the data stays marked as changed, so that the next save writes it
+                Parent.Passwords.Categories.DataHasBeenChanged = true;
             }
 
             #endregion S1
@@ -372,6 +376,8 @@ namespace BusinessLogic
             }
             catch
             {
+                // Not saved: the data stays marked as changed, so that the next save writes it
+                Parent.GeneralNotes.Categories.DataHasBeenChanged = true;
             }
 
             #endregion S1
@@ -392,6 +398,8 @@ namespace BusinessLogic
             }
             catch
             {
+                // Not saved: the data stays marked as changed, so that the next save writes it
+                Parent.Settings.DataHasBeenChanged = true;
             }
 
             #endregion S1
@@ -409,6 +417,8 @@ namespace BusinessLogic
             }
             catch
             {
+                // Not saved: the data stays marked as changed, so that the next save writes it
+                Parent.UserAccounts.Records.DataHasBeenChanged = true;
             }
 
             #endregion S1
@@ -430,6 +440,8 @@ namespace BusinessLogic
             }
             catch
             {
+                // Not saved: the data stays marked as changed, so that the next save writes it
+                Parent.IntraUserSettings.DataHasBeenChanged = true;
             }
 
             #endregion S1
@@ -481,17 +493,19 @@ namespace BusinessLogic
 
             try
             {
-                File.WriteAllText(CurrentLocationOfDataFile, Passwords.Data.Value);
-                
-                // The code below encrypts the info in the data file
-                SharpAESCrypt.SharpAESCrypt.Encrypt(CurrentUser.Password, CurrentLocationOfDataFile, EncryptedDataFile);
+                // The code below encrypts the info from memory, so that it is never written to disk unencrypted
+                MemoryStream EncryptedData = new MemoryStream();
+                SharpAESCrypt.SharpAESCrypt.Encrypt(CurrentUser.Password, new MemoryStream(Encoding.UTF8.GetBytes(Passwords.Data.Value)), EncryptedData);
+                File.WriteAllBytes(EncryptedDataFile, EncryptedData.ToArray());
             }
             catch
             {
+                // Not saved: the data stays marked as changed, so that the next save writes it
+                Parent.Passwords.Records.DataHasBeenChanged = true;
             }
 
 
-            // Delete the "Data" file that was accessed
+            // Delete a "Data" file that an earlier save left in the program folder
             try
             {
                 File.Delete(CurrentLocationOfDataFile);
@@ -520,17 +534,19 @@ namespace BusinessLogic
 
             try
             {
-                File.WriteAllText(CurrentLocationOfDataFile, CreditCards.Data.Value);
-                 
-                // The code below encrypts the info in the data file
-                SharpAESCrypt.SharpAESCrypt.Encrypt(CurrentUser.Password, CurrentLocationOfDataFile, EncryptedDataFile);
+                // The code below encrypts the info from memory, so that it is never written to disk unencrypted
+                MemoryStream EncryptedData = new MemoryStream();
+                SharpAESCrypt.SharpAESCrypt.Encrypt(CurrentUser.Password, new MemoryStream(Encoding.UTF8.GetBytes(CreditCards.Data.Value)), EncryptedData);
+                File.WriteAllBytes(EncryptedDataFile, EncryptedData.ToArray());
             }
             catch
             {
+                // Not saved: the data stays marked as changed, so that the next save writes it
+                Parent.CreditCards.Records.DataHasBeenChanged = true;
             }
 
 
-            // Delete the "Data" file that was accessed
+            // Delete a "Data" file that an earlier save left in the program folder
             try
             {
                 File.Delete(CurrentLocationOfDataFile);
@@ -560,17 +576,19 @@ namespace BusinessLogic
 
             try
             {
-                File.WriteAllText(CurrentLocationOfDataFile, Banks.Data.Value);
-
-                // The code below encrypts the info in the data file
-                SharpAESCrypt.SharpAESCrypt.Encrypt(CurrentUser.Password, CurrentLocationOfDataFile, EncryptedDataFile);
+                // The code below encrypts the info from memory, so that it is never written to disk unencrypted
+                MemoryStream EncryptedData = new MemoryStream();
+                SharpAESCrypt.SharpAESCrypt.Encrypt(CurrentUser.Password, new MemoryStream(Encoding.UTF8.GetBytes(Banks.Data.Value)), EncryptedData);
+                File.WriteAllBytes(EncryptedDataFile, EncryptedData.ToArray());
             }
             catch
             {
+                // Not saved: the data stays marked as changed, so that the next save writes it
+                Parent.Banks.Records.DataHasBeenChanged = true;
             }
 
 
-            // Delete the "Data" file that was accessed
+            // Delete a "Data" file that an earlier save left in the program folder
             try
             {
                 File.Delete(CurrentLocationOfDataFile);
@@ -600,17 +618,19 @@ namespace BusinessLogic
 
             try
             {
-                File.WriteAllText(CurrentLocationOfDataFile, GeneralNotes.Data.Value);
-                 
-                // The code below encrypts the info in the data file
-                SharpAESCrypt.SharpAESCrypt.Encrypt(CurrentUser.Password, CurrentLocationOfDataFile, EncryptedDataFile);
+                // The code below encrypts the info from memory, so that it is never written to disk unencrypted
+                MemoryStream EncryptedData = new MemoryStream();
+                SharpAESCrypt.SharpAESCrypt.Encrypt(CurrentUser.Password, new MemoryStream(Encoding.UTF8.GetBytes(GeneralNotes.Data.Value)), EncryptedData);
+                File.WriteAllBytes(EncryptedDataFile, EncryptedData.ToArray());
             }
             catch
             {
+                // Not saved: the data stays marked as changed, so that the next save writes it
+                Parent.GeneralNotes.Records.DataHasBeenChanged = true;
             }
 
 
-            // Delete the "Data" file that was accessed
+            // Delete a "Data" file that an earlier save left in the program folder
             try
             {
                 File.Delete(CurrentLocationOfDataFile);
@@ -644,17 +664,17 @@ namespace BusinessLogic
                     DataSync.CurrentDeviceId + "\u000C" +
                     DateTime.Now.ToString();
 
-                File.WriteAllText(CurrentLocationOfDataFile, UserAccounts.InitialUserData.Data);
-
-                // The code below encrypts the info in the data file
-                SharpAESCrypt.SharpAESCrypt.Encrypt(CurrentUser.Password, CurrentLocationOfDataFile, EncryptedDataFile);
+                // The code below encrypts the info from memory, so that it is never written to disk unencrypted
+                MemoryStream EncryptedData = new MemoryStream();
+                SharpAESCrypt.SharpAESCrypt.Encrypt(CurrentUser.Password, new MemoryStream(Encoding.UTF8.GetBytes(UserAccounts.InitialUserData.Data)), EncryptedData);
+                File.WriteAllBytes(EncryptedDataFile, EncryptedData.ToArray());
             }
             catch
             {
             }
 
 
-            // Delete the "Data" file that was accessed
+            // Delete a "Data" file that an earlier save left in the program folder
             try
             {
                 File.Delete(CurrentLocationOfDataFile);
@@ -804,10 +824,12 @@ namespace BusinessLogic
                     return PasswordsInfo;
                 }
 
-                SharpAESCrypt.SharpAESCrypt.Decrypt(CurrentUser.Password, EncryptedDataFile, CurrentLocationOfDataFile);
+                // Decrypted in memory, so that the info is never written to disk unencrypted
+                MemoryStream DecryptedData = new MemoryStream();
+                using (FileStream EncryptedData = File.OpenRead(EncryptedDataFile)) SharpAESCrypt.SharpAESCrypt.Decrypt(CurrentUser.Password, EncryptedData, DecryptedData);
                 FileWasDecrypted = true;
 
-                PasswordsInfo = File.ReadAllText(CurrentLocationOfDataFile);
+                PasswordsInfo = Encoding.UTF8.GetString(DecryptedData.ToArray());
             }
             catch
             {
@@ -816,7 +838,7 @@ namespace BusinessLogic
             }
 
 
-            // Delete the decrypted file after accessing it
+            // Delete a decrypted file that an earlier read left in the program folder
             try
             {
                 File.Delete(CurrentLocationOfDataFile);
@@ -856,10 +878,12 @@ namespace BusinessLogic
                     return CreditCardsInfo;
                 }
 
-                SharpAESCrypt.SharpAESCrypt.Decrypt(CurrentUser.Password, EncryptedDataFile, CurrentLocationOfDataFile);
+                // Decrypted in memory, so that the info is never written to disk unencrypted
+                MemoryStream DecryptedData = new MemoryStream();
+                using (FileStream EncryptedData = File.OpenRead(EncryptedDataFile)) SharpAESCrypt.SharpAESCrypt.Decrypt(CurrentUser.Password, EncryptedData, DecryptedData);
                 FileWasDecrypted = true;
 
-                CreditCardsInfo = File.ReadAllText(CurrentLocationOfDataFile);
+                CreditCardsInfo = Encoding.UTF8.GetString(DecryptedData.ToArray());
             }
             catch
             {
@@ -868,7 +892,7 @@ namespace BusinessLogic
             }
 
 
-            // Delete the decrypted file after accessing it
+            // Delete a decrypted file that an earlier read left in the program folder
             try
             {
                 File.Delete(CurrentLocationOfDataFile);
@@ -909,10 +933,12 @@ namespace BusinessLogic
                     return BanksInfo;
                 }
 
-                SharpAESCrypt.SharpAESCrypt.Decrypt(CurrentUser.Password, EncryptedDataFile, CurrentLocationOfDataFile);
+                // Decrypted in memory, so that the info is never written to disk unencrypted
+                MemoryStream DecryptedData = new MemoryStream();
+                using (FileStream EncryptedData = File.OpenRead(EncryptedDataFile)) SharpAESCrypt.SharpAESCrypt.Decrypt(CurrentUser.Password, EncryptedData, DecryptedData);
                 FileWasDecrypted = true;
 
-                BanksInfo = File.ReadAllText(CurrentLocationOfDataFile);
+                BanksInfo = Encoding.UTF8.GetString(DecryptedData.ToArray());
             }
             catch
             {
@@ -921,7 +947,7 @@ namespace BusinessLogic
             }
 
 
-            // Delete the decrypted file after accessing it
+            // Delete a decrypted file that an earlier read left in the program folder
             try
             {
                 File.Delete(CurrentLocationOfDataFile);
@@ -962,10 +988,12 @@ namespace BusinessLogic
                     return GeneralNotesInfo;
                 }
 
-                SharpAESCrypt.SharpAESCrypt.Decrypt(CurrentUser.Password, EncryptedDataFile, CurrentLocationOfDataFile);
+                // Decrypted in memory, so that the info is never written to disk unencrypted
+                MemoryStream DecryptedData = new MemoryStream();
+                using (FileStream EncryptedData = File.OpenRead(EncryptedDataFile)) SharpAESCrypt.SharpAESCrypt.Decrypt(CurrentUser.Password, EncryptedData, DecryptedData);
                 FileWasDecrypted = true;
 
-                GeneralNotesInfo = File.ReadAllText(CurrentLocationOfDataFile);
+                GeneralNotesInfo = Encoding.UTF8.GetString(DecryptedData.ToArray());
             }
             catch
             {
@@ -974,7 +1002,7 @@ namespace BusinessLogic
             }
 
 
-            // Delete the decrypted file after accessing it
+            // Delete a decrypted file that an earlier read left in the program folder
             try
             {
                 File.Delete(CurrentLocationOfDataFile);
@@ -1015,10 +1043,12 @@ namespace BusinessLogic
                     return InitialData;
                 }
 
-                SharpAESCrypt.SharpAESCrypt.Decrypt(CurrentUser.Password, EncryptedDataFile, CurrentLocationOfDataFile);
+                // Decrypted in memory, so that the info is never written to disk unencrypted
+                MemoryStream DecryptedData = new MemoryStream();
+                using (FileStream EncryptedData = File.OpenRead(EncryptedDataFile)) SharpAESCrypt.SharpAESCrypt.Decrypt(CurrentUser.Password, EncryptedData, DecryptedData);
                 FileWasDecrypted = true;
 
-                InitialData = File.ReadAllText(CurrentLocationOfDataFile);
+                InitialData = Encoding.UTF8.GetString(DecryptedData.ToArray());
             }
             catch
             {
@@ -1027,7 +1057,7 @@ namespace BusinessLogic
             }
 
 
-            // Delete the decrypted file after accessing it
+            // Delete a decrypted file that an earlier read left in the program folder
             try
             {
                 File.Delete(CurrentLocationOfDataFile);
@@ -2395,6 +2425,8 @@ namespace BusinessLogic
                     {
                         if (!string.IsNullOrEmpty(UserAccount.PreviousUserName) && UserAccount.PreviousUserName != UserAccount.UserName)
                         {
+                            List<string[]> MovedFiles = new List<string[]>();
+
                             try
                             {
                                 DirectoryInfo Directory = new DirectoryInfo(Parent.MainDataFileName.GetDirectoryOfEncryptedFiles(DataFileNameManager.GetDirectoryOptions.GetDirectoryFullPath));
@@ -2411,6 +2443,7 @@ namespace BusinessLogic
 
                                         string FileNameToBeMoved = Path.Combine(Directory.FullName, NewName);
                                         System.IO.File.Move(File.FullName, FileNameToBeMoved);
+                                        MovedFiles.Add(new string[] { File.FullName, FileNameToBeMoved });
                                     }
                                 }
 
@@ -2419,6 +2452,12 @@ namespace BusinessLogic
                             }
                             catch
                             {
+                                // A file could not be moved: the files moved so far go back and the user keeps the name under which
+                                // the files stand, in the user list that this save writes too, so that the files are still found
+                                foreach (string[] MovedFile in MovedFiles) System.IO.File.Move(MovedFile[1], MovedFile[0]);
+                                UserAccount.UserName = UserAccount.PreviousUserName;
+                                UserAccount.PreviousUserName = null;
+                                StoreData(UserAccountRecords);
                             }
                         }
                     }
