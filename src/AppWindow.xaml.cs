@@ -400,7 +400,7 @@ namespace DC_Password_Saver
             {
                 string selectedtextbox_text = Clipboard.GetText();
                 int selectionstart = PasswordTextBox.TextBoxControl.SelectionStart;
-                PasswordTextBox.ActualText = PasswordTextBox.ActualText.Insert(selectionstart, selectedtextbox_text);
+                PasswordTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString(PasswordTextBox.ActualText, selectionstart, PasswordTextBox.TextBoxControl.SelectionLength).Insert(selectionstart, selectedtextbox_text);
                 PasswordTextBox.TextBoxControl.SelectionStart = selectionstart + selectedtextbox_text.Length;
                 e.Handled = true;
             }
@@ -408,9 +408,9 @@ namespace DC_Password_Saver
 
         private void PasswordsCanvas_Password_textbox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // If no passwords at all exist, then leave; can't delete anything.
+            // If no passwords at all exist, then leave unless a space is typed; can't delete anything.
 
-            if (PasswordTextBox.ActualText.Length == 0) return;
+            if (PasswordTextBox.ActualText.Length == 0 && e.Key != Key.Space) return;
 
             // ((TextBox)sender).SelectionStart:
             //     Gets or sets character index of the first character in the current text selection.

@@ -342,11 +342,11 @@ namespace DC_Password_Saver
             {
                 if (Parent.MainVertical_scrollbar.Visibility == Visibility.Visible)
                 {
-                    if (e.Delta == 120) /***UP***/
+                    if (e.Delta > 0) /***UP***/
                     {
                         try
                         {
-                            Parent.MainVertical_scrollbar.Value = (138 - (Parent.CreditCards_canvas.Margin.Top + 100)) * 100 / (500 - (Parent.Height - 434));
+                            Parent.MainVertical_scrollbar.Value = (138 - (Parent.CreditCards_canvas.Margin.Top + 10)) * 100 / (500 - (Parent.Height - 434));
                         }
                         catch { return; }
                     }

@@ -487,6 +487,7 @@ namespace DC_Password_Saver
                     IInputElement FocusedControl = Keyboard.FocusedElement;
 
                     FrameworkElement FocusedControlElement = FocusedControl as FrameworkElement;
+                    if (FocusedControlElement == null) return;
 
                     if (FocusedControlElement.Name == Parent.Parent.CreditCardsCanvas_Name_textbox.Name)
                         Parent.UpdateRecord.NameFieldHasFocus = true;

@@ -30,7 +30,7 @@ namespace DC_Password_Saver
                 //      - window size is changed
                 try
                 {
-                    Parent.MainVertical_scrollbar.Value = ((138.0 - Parent.Banks_canvas.Margin.Top) * 100.0) / (213.0 - (Parent.Height - 406));
+                    Parent.MainVertical_scrollbar.Value = ((139.0 - Parent.Banks_canvas.Margin.Top) * 100.0) / (213.0 - (Parent.Height - 338));
                 }
                 catch
                 {
@@ -68,7 +68,7 @@ namespace DC_Password_Saver
             {
                 if (Parent.MainVertical_scrollbar.Visibility == Visibility.Visible)
                 {
-                    if (e.Delta == 120)
+                    if (e.Delta > 0)
                     {
                         // subtracting 10 to account for floating point issue
                         try
@@ -610,6 +610,7 @@ namespace DC_Password_Saver
                     IInputElement focusedControl = Keyboard.FocusedElement;
 
                     FrameworkElement focused_control_element = focusedControl as FrameworkElement;
+                    if (focused_control_element == null) return;
 
                     if (focused_control_element.Name == Parent.Parent.BanksCanvas_Name_textbox.Name) // Name field
                     {

@@ -15,6 +15,7 @@ namespace DC_Password_Saver
 
             IInputElement ie = Keyboard.FocusedElement as IInputElement;
             FrameworkElement fe = ie as FrameworkElement;
+            if (fe == null) return;
             int ssval;
             String strval;
 
@@ -257,6 +258,7 @@ namespace DC_Password_Saver
         {
             IInputElement ie = Keyboard.FocusedElement as IInputElement;
             FrameworkElement fe = ie as FrameworkElement;
+            if (fe == null) return;
 
             if (fe.Name == PasswordsCanvas_Name_textbox.Name) Clipboard.SetText(PasswordsCanvas_Name_textbox.SelectedText);
             else if (fe.Name == PasswordsCanvas_URL_textbox.Name) Clipboard.SetText(PasswordsCanvas_URL_textbox.SelectedText);

@@ -115,8 +115,8 @@ namespace DC_Password_Saver
 					else
 					{
 						comboItem = (ComboBoxItem) Parent.Parent.PasswordsCanvas_Category_combobox.SelectedItem;
-						combo = comboItem.Content.ToString();
 						if (comboItem == null) return recordBelongs;
+						combo = comboItem.Content.ToString();
 					}
 					
 					
@@ -138,6 +138,7 @@ namespace DC_Password_Saver
 					    !DetermineIfRecordIsAssignedToCurrentRecordsCategory())
 					{
 						ComboBoxItem combo = (ComboBoxItem) Parent.Parent.PasswordsCanvas_Category_combobox.SelectedItem;
+						if (combo == null) return;
 						bool DoNotShowMessageAgain;
 						IndicateRecordWillDisappear(combo.Content.ToString(), out DoNotShowMessageAgain);
 						Parent.Parent.Settings.PasswordsData.DoNotShowRecordWillDisappearMessageAgain = DoNotShowMessageAgain;
@@ -172,6 +173,7 @@ namespace DC_Password_Saver
 		    {
 		    	IInputElement element = Keyboard.FocusedElement;
 					FrameworkElement frameworkElement = element as FrameworkElement;
+					if (frameworkElement == null) return;
 					
 					if (frameworkElement.Name == Parent.Parent.PasswordsCanvas_Name_textbox.Name)
 					{
@@ -196,6 +198,10 @@ namespace DC_Password_Saver
 					else if (frameworkElement.Name == Parent.Parent.PasswordsNoteTextBox.TextBoxControl.Name)
 					{
 						Parent.UpdateRecord.NoteFieldHasFocus = true;
+					}
+					else if (frameworkElement.Name == Parent.Parent.PasswordsCanvas_Categories_textbox.Name)
+					{
+						Parent.UpdateRecord.CategoriesFieldHasFocus = true;
 					}
 		    }
 		    

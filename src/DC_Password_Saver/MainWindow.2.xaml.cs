@@ -952,7 +952,7 @@ namespace DC_Password_Saver
           private void CreditCardsCanvas_PIN_textbox_PreviewKeyDown(object sender, KeyEventArgs e)
           {
                // handle Spaces
-               if (CreditCardsPINTextBox.ActualText.Length == 0)
+               if (CreditCardsPINTextBox.ActualText.Length == 0 && e.Key != Key.Space)
                     return;             // Speeds things up
 
                // Var declarations are outside the if statementse
@@ -1068,12 +1068,12 @@ namespace DC_Password_Saver
                {
                     #region Paste
 
-                    // Get text from Clipboard and insert it at the position of the cursor
+                    // Get text from Clipboard and insert it in place of the selected text
                     string clipboardText = Clipboard.GetText();
 
                     int iPosition = CreditCardsPINTextBox.TextBoxControl.SelectionStart;
 
-                    CreditCardsPINTextBox.ActualText = CreditCardsPINTextBox.ActualText.Insert(iPosition, clipboardText);
+                    CreditCardsPINTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString(CreditCardsPINTextBox.ActualText, iPosition, CreditCardsPINTextBox.TextBoxControl.SelectionLength).Insert(iPosition, clipboardText);
 
                     CreditCardsPINTextBox.TextBoxControl.SelectionStart = iPosition + clipboardText.Length;  // Position the cursor at the end of the pasted in text
 

@@ -648,7 +648,7 @@ namespace DC_Password_Saver
             {
                 try
                 {
-                    Parent.MainVertical_scrollbar.Value = (138 - Parent.UserAccounts_canvas.Margin.Top) * 100 / (213 - (Parent.Height - 406));
+                    Parent.MainVertical_scrollbar.Value = (138 - Parent.UserAccounts_canvas.Margin.Top) * 100 / (213 - (Parent.Height - 190));
                 }
                 catch { }
             }
@@ -679,7 +679,7 @@ namespace DC_Password_Saver
             {
                 if (Parent.MainVertical_scrollbar.Visibility == Visibility.Visible)
                 {
-                    if (e.Delta == 120)
+                    if (e.Delta > 0)
                     {
                         try
                         {

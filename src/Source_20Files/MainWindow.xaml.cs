@@ -304,8 +304,8 @@ namespace DC_Password_Saver
                     // Per the situation where the General Notes canvas top is currently in view, then
                     // becomes out of view after shortening of window height done by user, the value of
                     // the scroll bar thumb needs to be updated:
-                    Parent.MainVertical_scrollbar.Value = (138 - Parent.GeneralNotes_canvas.Margin.Top)
-                        * 100 / (213 - (Parent.Height - 406));
+                    Parent.MainVertical_scrollbar.Value = (139 - Parent.GeneralNotes_canvas.Margin.Top)
+                        * 100 / (213 - (Parent.Height - 335));
                 }
                 catch
                 { }
@@ -348,7 +348,7 @@ namespace DC_Password_Saver
                     // Move the General Notes records canvas up / down accordingly to fit in view as
                     // much as possible alongside the other (command buttons, system fields) section
                     // below it, and set the scroll bar thumb accordingly as well:
-                    if (e.Delta == 120)
+                    if (e.Delta > 0)
                     {
                         try
                         {
@@ -902,10 +902,10 @@ namespace DC_Password_Saver
                     else
                     {
                         cbi = (ComboBoxItem)Parent.Parent.GeneralNotesCanvas_Category_combobox.SelectedItem;
-                        selectedCategory = cbi.Content.ToString();
-
                         if (cbi == null)
                             return RecordIsAssigned;
+
+                        selectedCategory = cbi.Content.ToString();
                     }
 
                     List<string> categories = GetCategoriesData(StringFunctions.AutoReturnEmptyStringForNull(
@@ -931,6 +931,7 @@ namespace DC_Password_Saver
                         && !DetermineIfRecordIsAssignedToCurrentRecordsCategory())
                     {
                         ComboBoxItem cbi = (ComboBoxItem)Parent.Parent.GeneralNotesCanvas_Category_combobox.SelectedItem;
+                        if (cbi == null) return;
 
                         bool DoNotShowMessageAgain;
                         IndicateRecordWillDisappear(cbi.Content.ToString(), out DoNotShowMessageAgain);
@@ -993,6 +994,12 @@ namespace DC_Password_Saver
                         Parent.Parent.GeneralNotesNoteTextBox.TextBoxControl.Name)
                     {
                         Parent.UpdateRecord.NoteFieldHasFocus = true;
+                    }
+
+                    else if (CurrentControl.Name ==
+                        Parent.Parent.GeneralNotesCanvas_Categories_textbox.Name)
+                    {
+                        Parent.UpdateRecord.CategoriesFieldHasFocus = true;
                     }
                 }
 

@@ -262,12 +262,12 @@ namespace DC_Password_Saver
         {
             string textboxText = ManageListCanvas_Name_textbox.Text;
 
-            if (ManageListCanvas_Names_listbox.SelectedItem == null) return;
-
             // Filter Out Semicolons
 
             if (!(string.IsNullOrEmpty(textboxText)) && textboxText.Contains(";"))
                 ManageListCanvas_Name_textbox.Text = textboxText.Replace(";", "");
+
+            if (ManageListCanvas_Names_listbox.SelectedItem == null) return;
 
             if (ManageList.ItemBeingUpdated || ManageList.ItemBeingAdded)
             {

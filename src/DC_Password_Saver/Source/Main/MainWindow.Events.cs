@@ -155,7 +155,7 @@ namespace DC_Password_Saver
 
     private void BanksCanvas_PIN_textbox_PreviewKeyDown( object sender , KeyEventArgs e )
     {
-      if ( BanksPINTextBox.ActualText.Length == 0 ){ return ; }
+      if ( BanksPINTextBox.ActualText.Length == 0 && e.Key != Key.Space ){ return ; }
 
       int selectionStart = BanksPINTextBox.TextBoxControl.SelectionStart ;
       
@@ -221,7 +221,7 @@ namespace DC_Password_Saver
       
         int selectionStart = BanksPINTextBox.TextBoxControl.SelectionStart ;
         
-        BanksPINTextBox.ActualText = BanksPINTextBox.ActualText.Insert( selectionStart , clipboardText ) ;
+        BanksPINTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString( BanksPINTextBox.ActualText , selectionStart , BanksPINTextBox.TextBoxControl.SelectionLength ).Insert( selectionStart , clipboardText ) ;
         
         BanksPINTextBox.TextBoxControl.SelectionStart = selectionStart + clipboardText.Length ;
         

@@ -184,7 +184,7 @@ namespace DC_Password_Saver
             {
                 try
                 {
-                    Parent.MainVertical_scrollbar.Value = ((138 - Parent.Passwords_canvas.Margin.Top) * 100) / (213 - (Parent.Height - 406));
+                    Parent.MainVertical_scrollbar.Value = ((140 - Parent.Passwords_canvas.Margin.Top) * 100) / (213 - (Parent.Height - 459));
                 }
                 catch
                 { }
@@ -221,7 +221,7 @@ namespace DC_Password_Saver
             {
                 if (Parent.MainVertical_scrollbar.Visibility == Visibility.Visible)
                 {
-                    if ((e.Delta == 120))
+                    if ((e.Delta > 0))
                     {
                         try
                         {

@@ -333,6 +333,7 @@ namespace DC_Password_Saver
                 {
                     var control = System.Windows.Input.Keyboard.FocusedElement;
                     var focusedElement = control as FrameworkElement;
+                    if (focusedElement == null) return;
 
                     if (focusedElement.Name == Parent.Parent.UserAccountsCanvas_UserName_textbox.Name)
                     {
