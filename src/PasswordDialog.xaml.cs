@@ -33,6 +33,9 @@ namespace DC_Password_Saver
 
             UserAccountInfoRecords Records = MainWindow1.DataManager.UserAccounts.GetUserAccountsData(out ErrorAccessingData);
 
+            // As at the start, a user list that cannot be read is reported before the names that could be read are shown
+            if (ErrorAccessingData && MainWindow1.TryingToAccessIncompatibleVersionOfDataMessagePrompt(true) == CustomMessageBox.Selection.OnlineHelp) MainWindow1.CallDataConflictOnlineHelp();
+
             UserName_combobox.Items.Clear();
 
             ComboBoxItem item;

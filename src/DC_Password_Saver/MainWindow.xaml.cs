@@ -439,6 +439,9 @@ namespace DC_Password_Saver
 
         public void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            // As other tasks do: a save running in the background, which the closing save would skip, finishes before the application exits
+            if (DataManager.DataBeingSaved) { IndicateDataBeingSavedInBackground(); e.Cancel = true; return; }
+
             ApplicationClosing = true;
             SmartSaveCurrentRecord();
             if (DataManager.DataWaitingToBeSaved)

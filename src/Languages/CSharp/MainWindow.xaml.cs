@@ -182,7 +182,7 @@ namespace DC_Password_Saver
         }
       }
 
-    private CustomMessageBox.Selection TryingToAccessIncompatibleVersionOfDataMessagePrompt(Boolean CenterWithRespectToApplication)
+    public CustomMessageBox.Selection TryingToAccessIncompatibleVersionOfDataMessagePrompt(Boolean CenterWithRespectToApplication)
       {
       CustomMessageBox decision_message_box = new CustomMessageBox()
         {
