@@ -133,9 +133,6 @@ namespace DC_Password_Saver
 								Parent.Parent.Parent.ChangePasswordLoginScreen_stackpanel.Visibility = System.Windows.Visibility.Hidden;
 								Parent.Parent.Parent.ChangePasswordLoginScreen_stackpanel.IsEnabled = false;
 
-								// The first password box holds the password handed on from the login screen: only the second one is cleared
-								Parent.Parent.Parent.SecondaryInitialLoginScreen_Password2_passwordbox.Password = "";
-
 								ComboBoxItem item = (ComboBoxItem)Parent.Parent.Parent.LoginScreen_Username_combobox.SelectedItem;
 								Parent.Parent.Parent.SecondaryInitialLoginScreen_UserName_textblock.Text = item.Content.ToString();
 								UserAccountInfo info = Parent.Parent.Records.GetRecord(Parent.Parent.Parent.SecondaryInitialLoginScreen_UserName_textblock.Text);
