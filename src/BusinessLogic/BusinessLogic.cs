@@ -132,14 +132,12 @@ namespace BusinessLogic
 
         public void EnsureMainDataFileExistence()
         {
-#region S1
 
             if (File.Exists(MainDataFileName.FullName) == false)
             {
                 MainDataFileName.CreateDirectoryForEncryptedFiles();
             }
 
-            #endregion S1
         }
 
 
@@ -149,7 +147,6 @@ namespace BusinessLogic
 
         public void GetEncryptedData()
         {
-#region S1
 
             // Empty out any encrypted data fields to prepare for new encrypted data to be received
 
@@ -166,15 +163,11 @@ namespace BusinessLogic
             DecryptData();
             DataBeingRead = false;
 
-            #endregion S1
         }
 
 
         public async void EncryptAndSaveConfidentialData(bool DoAsynchronously)
         {
-#region S1
-
-            Func<Task> Function = null;
 
             // If currently storing data - quit
             if (DataBeingSaved) return;
@@ -184,18 +177,15 @@ namespace BusinessLogic
 
             if (DoAsynchronously)
             {
-                if (Function == null) Function = ImplementEncryptAndSaveConfidentialData;
-                await Task.Run(Function);
+                await Task.Run(() => ImplementEncryptAndSaveConfidentialData());
             }
             else await ImplementEncryptAndSaveConfidentialData();
 
-            #endregion S1
         }
 
 
         private async Task ImplementEncryptAndSaveConfidentialData()
         {
-#region S1
 
             List<string> FilesTobeSaved = new List<string>();
 
@@ -267,7 +257,6 @@ namespace BusinessLogic
 
             await Task.Delay(0);
 
-            #endregion S1
         }
 
 
@@ -295,7 +284,6 @@ namespace BusinessLogic
 
         private void SaveRegularData()
         {
-#region S1
 
             if (Passwords.Categories.Data.Save == true)
             {
@@ -337,13 +325,11 @@ namespace BusinessLogic
                 }
             }
 
-            #endregion S1
         }
 
 
         private void SavePasswordsCategoriesData()
         {
-#region S1
 
             string FileName;
 
@@ -359,12 +345,10 @@ namespace BusinessLogic
                 Parent.Passwords.Categories.DataHasBeenChanged = true;
             }
 
-            #endregion S1
         }
 
         private void SaveGeneralNotesCategoriesData()
         {
-#region S1
 
             string FileName;
 
@@ -380,13 +364,11 @@ namespace BusinessLogic
                 Parent.GeneralNotes.Categories.DataHasBeenChanged = true;
             }
 
-            #endregion S1
         }
 
 
         private void SaveSettingsData()
         {
-#region S1
 
             string FileName;
 
@@ -402,14 +384,12 @@ namespace BusinessLogic
                 Parent.Settings.DataHasBeenChanged = true;
             }
 
-            #endregion S1
         }
 
 
 
         private void SaveUserAccountsData()
         {
-#region S1
 
             try
             {
@@ -421,14 +401,12 @@ namespace BusinessLogic
                 Parent.UserAccounts.Records.DataHasBeenChanged = true;
             }
 
-            #endregion S1
         }
 
 
 
         private void SaveIntraUserSettingsData()
         {
-#region S1
 
             string FileName;
 
@@ -444,14 +422,12 @@ namespace BusinessLogic
                 Parent.IntraUserSettings.DataHasBeenChanged = true;
             }
 
-            #endregion S1
         }
 
 
 
         private void EncryptAndSaveConfidentialData()
         {
-#region S1
 
             if (Passwords.Data.Save == true)
             {
@@ -473,13 +449,11 @@ namespace BusinessLogic
                 EncryptGeneralNotesData();
             }
 
-            #endregion S1
         }
 
 
         private void EncryptPasswordsData()
         {
-#region S1
 
             string CurrentLocationOfDataFile;
             string EncryptedDataFile;
@@ -514,13 +488,11 @@ namespace BusinessLogic
             {
             }
 
-            #endregion S1
         }
 
 
         private void EncryptCreditCardsData()
         {
-#region S1
 
             string CurrentLocationOfDataFile;
             string EncryptedDataFile;
@@ -555,14 +527,12 @@ namespace BusinessLogic
             {
             }
 
-            #endregion S1
         }
 
 
 
         private void EncryptBanksData()
         {
-#region S1
 
             string CurrentLocationOfDataFile;
             string EncryptedDataFile;
@@ -597,14 +567,12 @@ namespace BusinessLogic
             {
             }
 
-            #endregion S1
         }
 
 
 
         private void EncryptGeneralNotesData()
         {
-#region S1
 
             string CurrentLocationOfDataFile;
             string EncryptedDataFile;
@@ -639,13 +607,11 @@ namespace BusinessLogic
             {
             }
 
-            #endregion S1
         }
 
 
         public void EncryptInitialData()
         {
-#region S1
 
             string CurrentLocationOfDataFile;
             string EncryptedDataFile;
@@ -683,7 +649,6 @@ namespace BusinessLogic
             {
             }
 
-            #endregion S1
         }
 
 
@@ -691,7 +656,6 @@ namespace BusinessLogic
 
         private void RetreiveRegularData()
         {
-#region S1
 
             Passwords.Categories.Data.Value = RetrievePasswordsCategoriesData();
 
@@ -699,13 +663,11 @@ namespace BusinessLogic
 
             Settings.Data.Value = RetrieveSettingsData();
 
-            #endregion S1
         }
 
 
         public string RetrievePasswordsCategoriesData()
         {
-#region S1
 
             string Data = "";
             string FileName;
@@ -725,13 +687,11 @@ namespace BusinessLogic
 
             return Data;
 
-            #endregion S1
         }
 
 
         public string RetrieveGeneralNotesCategoriesData()
         {
-#region S1
 
             string Data = "";
             string FileName;
@@ -751,13 +711,11 @@ namespace BusinessLogic
 
             return Data;
 
-            #endregion S1
         }
 
 
         private string RetrieveSettingsData()
         {
-#region S1
 
             string Data = "";
             string FileName;
@@ -777,13 +735,11 @@ namespace BusinessLogic
 
             return Data;
 
-            #endregion S1
         }
 
 
         private void DecryptData()
         {
-#region S1
 
             FileError DecryptionStatus;
 
@@ -795,13 +751,11 @@ namespace BusinessLogic
 
             GeneralNotes.Data.Value = DecryptGeneralNotesData(out DecryptionStatus);
 
-            #endregion S1
         }
 
 
         public string DecryptPasswordsData(out FileError DecryptionStatus)
         {
-#region S1
 
             string PasswordsInfo = "";
 
@@ -849,13 +803,11 @@ namespace BusinessLogic
 
             return PasswordsInfo;
 
-            #endregion S1
         }
 
 
         private string DecryptCreditCardsData(out FileError DecryptionStatus)
         {
-#region S1
 
             string CreditCardsInfo = "";
 
@@ -903,14 +855,12 @@ namespace BusinessLogic
 
             return CreditCardsInfo;
 
-            #endregion S1
         }
 
 
 
         private string DecryptBanksData(out FileError DecryptionStatus)
         {
-#region S1
 
             string BanksInfo = "";
 
@@ -958,14 +908,12 @@ namespace BusinessLogic
 
             return BanksInfo;
 
-            #endregion S1
         }
 
 
 
         private string DecryptGeneralNotesData(out FileError DecryptionStatus)
         {
-#region S1
 
             string GeneralNotesInfo = "";
 
@@ -1013,13 +961,11 @@ namespace BusinessLogic
 
             return GeneralNotesInfo;
 
-            #endregion S1
         }
 
 
         private string DecryptInitialData(out FileError DecryptionStatus)
         {
-#region S1
 
             string InitialData = "";
 
@@ -1068,7 +1014,6 @@ namespace BusinessLogic
 
             return InitialData;
 
-            #endregion S1
         }
 
 
@@ -1159,7 +1104,6 @@ namespace BusinessLogic
 
             public void Open()
             {
-#region S1
 
                 Parent.AutoSaveTimer.DisableAutoSave = true;
 
@@ -1167,7 +1111,7 @@ namespace BusinessLogic
                 dlg.DefaultExt = ".dps";
                 dlg.Filter = "Application Data Files (.dps)|*.dps";
 
-                string DialogFileName;
+                string DataFileNameStore;
 
                 
 
@@ -1197,7 +1141,7 @@ namespace BusinessLogic
 
 
                     // Store previous file names
-                    DialogFileName = Parent.MainDataFileName.FullName;
+                    DataFileNameStore = Parent.MainDataFileName.FullName;
 
                     // Set the main file name to the new value
                     Parent.MainDataFileName.FullName = dlg.FileName;
@@ -1212,7 +1156,7 @@ namespace BusinessLogic
                         if (Parent.UserAccounts.AuthenticateUser(Parent.CurrentUser.UserName, Parent.CurrentUser.Password) ==
                             ManageUserAccountsData.Authentication.UserAuthenticated)
                         {
-                            OpenDatabase(DialogFileName);
+                            OpenDatabase(DataFileNameStore);
                         }
                         else
                         {
@@ -1223,26 +1167,24 @@ namespace BusinessLogic
                             PasswordDialog.Initialize();
                             PasswordDialog.ShowDialog();
 
-                            if (PasswordDialog.UserAuthenticated == true) OpenDatabase(DialogFileName);
-                            else RestoreDatabaseSettings(DialogFileName);
+                            if (PasswordDialog.UserAuthenticated == true) OpenDatabase(DataFileNameStore);
+                            else RestoreDatabaseSettings(DataFileNameStore);
                         }
                     }
                     else
                     {
                         InvalidFileMessagePrompt();
-                        RestoreDatabaseSettings(DialogFileName);
+                        RestoreDatabaseSettings(DataFileNameStore);
                     }
                 }
 
                 Parent.AutoSaveTimer.DisableAutoSave = false;
 
-                #endregion S1
             }
 
 
             private void OpenDatabase(string DataFileNameStore)
             {
-#region S1
 
                 try
                 {
@@ -1296,13 +1238,11 @@ namespace BusinessLogic
                     RestoreDatabaseSettings(DataFileNameStore);
                 }
 
-                #endregion S1
             }
 
 
             private void RestoreDatabaseSettings(string DataFileNameStore)
             {
-#region S1
 
                 Parent.MainDataFileName.FullName = DataFileNameStore;
 
@@ -1336,7 +1276,6 @@ namespace BusinessLogic
 
                 Parent.SaveDatabaseLocation();
 
-                #endregion S1
             }
 
 
@@ -1444,7 +1383,6 @@ namespace BusinessLogic
 
             public void Save()
             {
-#region S1
 
                 Parent.AutoSaveTimer.DisableAutoSave = true;
 
@@ -1487,27 +1425,23 @@ namespace BusinessLogic
 
                 Parent.AutoSaveTimer.DisableAutoSave = false;
 
-                #endregion S1
             }
 
 
             private void SaveAllData()
             {
-#region S1
 
                 InitiateSavingOfUserAndSettingsData();
                 CopyDataFilesToNewDirectory();
                 Parent.SaveDatabaseLocation();
                 Parent.Parent.StoreData(true, SaveInBackground: false);
 
-                #endregion S1
             }
 
 
 
             private void InitiateSavingOfUserAndSettingsData()
             {
-#region S1
 
                 // Content/data should be in user accounts and settings objects, so calling this method should properly store user and settings info
                 Parent.IntraUserSettings.RetrieveDataFromFile();
@@ -1517,13 +1451,11 @@ namespace BusinessLogic
 
                 Parent.Parent.StoreData(true, SaveInBackground: false);
 
-                #endregion S1
             }
 
 
             private void CopyDataFilesToNewDirectory()
             {
-#region S1
 
                 string NewDirectory = Parent.MainDataFileName.GetDirectoryOfEncryptedFiles(DataFileNameManager.GetDirectoryOptions.GetDirectoryFullPath);
                 string OldDirectory = PreviousDataFileName.GetDirectoryOfEncryptedFiles(DataFileNameManager.GetDirectoryOptions.GetDirectoryFullPath);
@@ -1542,13 +1474,11 @@ namespace BusinessLogic
                 {
                 }
 
-                #endregion S1
             }
 
 
             public void DeleteDataFilesInNewDirectoryIfPresent()
             {
-#region S1
 
                 try
                 {
@@ -1565,7 +1495,6 @@ namespace BusinessLogic
                 {
                 }
 
-                #endregion S1
             }
 
 
@@ -1626,7 +1555,6 @@ namespace BusinessLogic
 
             public void CreateDatabase()
             {
-#region S1
 
                 Parent.AutoSaveTimer.DisableAutoSave = true;
 
@@ -1663,26 +1591,22 @@ namespace BusinessLogic
 
                 Parent.AutoSaveTimer.DisableAutoSave = false;
 
-                #endregion S1
             }
 
 
             private void SaveData()
             {
-#region S1
 
                 CopyEncryptedInitialDataFilesToNewDirectory();
                 Parent.SaveDatabaseLocation();
                 InitiateSavingOfUserAndSettingsData();
 
-                #endregion S1
             }
 
 
 
             private void InitiateSavingOfUserAndSettingsData()
             {
-#region S1
 
                 // Content/data should be in user accounts and settings objects, so calling this method should properly store user and settings info
                 Parent.IntraUserSettings.RetrieveDataFromFile();
@@ -1692,13 +1616,11 @@ namespace BusinessLogic
 
                 Parent.Parent.StoreData(true, SaveInBackground: false);
 
-                #endregion S1
             }
 
 
             private void CopyEncryptedInitialDataFilesToNewDirectory()
             {
-#region S1
 
                 string NewDirectory = Parent.MainDataFileName.GetDirectoryOfEncryptedFiles(DataFileNameManager.GetDirectoryOptions.GetDirectoryFullPath);
                 string OldDirectory = PreviousDataFileName.GetDirectoryOfEncryptedFiles(DataFileNameManager.GetDirectoryOptions.GetDirectoryFullPath);
@@ -1717,7 +1639,6 @@ namespace BusinessLogic
                 {
                 }
 
-                #endregion S1
             }
 
 
@@ -1807,7 +1728,6 @@ namespace BusinessLogic
 
             public void CreateDirectoryForEncryptedFiles()
             {
-#region S1
 
                 string Directory = GetDirectoryOfEncryptedFiles(DataFileNameManager.GetDirectoryOptions.GetDirectoryFullPath);
 
@@ -1821,13 +1741,11 @@ namespace BusinessLogic
                 {
                 }
 
-                #endregion S1
             }
 
 
             private void DeleteDataFilesInNewDirectoryIfPresent()
             {
-#region S1
 
                 try
                 {
@@ -1844,7 +1762,6 @@ namespace BusinessLogic
                 {
                 }
 
-                #endregion S1
             }
 
 
@@ -1866,7 +1783,6 @@ namespace BusinessLogic
 
             public string GetDirectoryOfEncryptedFiles(GetDirectoryOptions DirectoryOptions)
             {
-#region S1
 
                 string EncryptedFilesDirectory = "";
 
@@ -1886,7 +1802,6 @@ namespace BusinessLogic
 
                 return EncryptedFilesDirectory;
 
-                #endregion S1
             }
         }
 
@@ -1921,7 +1836,6 @@ namespace BusinessLogic
 
             public PasswordInfoRecords GetPasswordsData(string DelimitedData, out bool ErrorAccessingData)
             {
-#region S1
 
                 PasswordInfoRecords PasswordInfo = new PasswordInfoRecords();
                 ErrorAccessingData = false;
@@ -1934,8 +1848,8 @@ namespace BusinessLogic
                     DelimitedData = DelimitedData.Replace("\r", "");
 
                     PasswordInfo PasswordInfoBit;
-                    string[] TwoDimensionalArray = DelimitedData.Split(new char[] { '\u0007' });
-                    string[,] PasswordInfoArray = Convert1DArrayTo2DArray(TwoDimensionalArray, 7);
+                    string[] OneDimensionalArray = DelimitedData.Split(new char[] { '\u0007' });
+                    string[,] PasswordInfoArray = Convert1DArrayTo2DArray(OneDimensionalArray, 7);
 
 
                     int Record = PasswordInfoArray.GetUpperBound(0) - 1;
@@ -1964,12 +1878,10 @@ namespace BusinessLogic
 
                 return PasswordInfo;
 
-                #endregion S1
             }
 
             public PasswordInfoRecords GetPasswordsData(out bool ErrorAccessingData)
             {
-#region S1
 
                 PasswordInfoRecords PasswordInfo = new PasswordInfoRecords();
                 ErrorAccessingData = false;
@@ -1982,8 +1894,8 @@ namespace BusinessLogic
                     Data.Value = Data.Value.Replace("\r", "");
 
                     PasswordInfo PasswordInfoBit;
-                    string[] TwoDimensionalArray = Data.Value.Split(new char[] { '\u0007' });
-                    string[,] PasswordInfoArray = Convert1DArrayTo2DArray(TwoDimensionalArray, 7);
+                    string[] OneDimensionalArray = Data.Value.Split(new char[] { '\u0007' });
+                    string[,] PasswordInfoArray = Convert1DArrayTo2DArray(OneDimensionalArray, 7);
 
 
                     int Record = PasswordInfoArray.GetUpperBound(0) - 1;
@@ -2012,12 +1924,10 @@ namespace BusinessLogic
 
                 return PasswordInfo;
 
-                #endregion S1
             }
 
             private string[,] Convert1DArrayTo2DArray(string[] OneDimenionalArray, int NumberOfColumnsOfData)
             {
-#region S1
 
                 int NumberOfOneDimensionalArrayRows = OneDimenionalArray.GetUpperBound(0) + 1;
                 string EachRowData;
@@ -2047,7 +1957,6 @@ namespace BusinessLogic
 
                 return TwoDimensionalArray;
 
-                #endregion S1
             }
 
 
@@ -2062,7 +1971,6 @@ namespace BusinessLogic
 
             private void StoreData(PasswordInfoRecords PasswordsData)
             {
-#region S1
 
                 if (PasswordsData.Count == 0)
                 {
@@ -2090,7 +1998,6 @@ namespace BusinessLogic
                 PasswordsData.DataHasBeenChanged = false;
                 Data.Save = true;
 
-                #endregion S1
             }
         }
 
@@ -2133,7 +2040,6 @@ namespace BusinessLogic
 
             public UserAccountInfoRecords GetUserAccountsData(string DelimitedData, out bool ErrorAccessingData)
             {
-#region S1
 
                 UserAccountInfoRecords UserAccountInfo = new UserAccountInfoRecords();
                 ErrorAccessingData = false;
@@ -2146,8 +2052,8 @@ namespace BusinessLogic
                     DelimitedData = DelimitedData.Replace("\r", "");
 
                     UserAccountInfo UserAccountInfoBit;
-                    string[] TwoDimensionalArray = DelimitedData.Split(new char[] { '\u0007' });
-                    string[,] UserAccountInfoArray = Convert1DArrayTo2DArray(TwoDimensionalArray, 4);
+                    string[] OneDimensionalArray = DelimitedData.Split(new char[] { '\u0007' });
+                    string[,] UserAccountInfoArray = Convert1DArrayTo2DArray(OneDimensionalArray, 4);
 
 
                     int Record = UserAccountInfoArray.GetUpperBound(0) - 1;
@@ -2173,13 +2079,11 @@ namespace BusinessLogic
 
                 return UserAccountInfo;
 
-                #endregion S1
             }
 
 
             public UserAccountInfoRecords GetUserAccountsData(out bool ErrorAccessingData)
             {
-#region S1
 
                 UserAccountInfoRecords UserAccountInfo = new UserAccountInfoRecords();
                 ErrorAccessingData = false;
@@ -2192,8 +2096,8 @@ namespace BusinessLogic
                     Data.Value = Data.Value.Replace("\r", "");
 
                     UserAccountInfo UserAccountInfoBit;
-                    string[] TwoDimensionalArray = Data.Value.Split(new char[] { '\u0007' });
-                    string[,] UserAccountInfoArray = Convert1DArrayTo2DArray(TwoDimensionalArray, 4);
+                    string[] OneDimensionalArray = Data.Value.Split(new char[] { '\u0007' });
+                    string[,] UserAccountInfoArray = Convert1DArrayTo2DArray(OneDimensionalArray, 4);
 
 
                     int Record = UserAccountInfoArray.GetUpperBound(0) - 1;
@@ -2218,12 +2122,10 @@ namespace BusinessLogic
 
                 return UserAccountInfo;
 
-                #endregion S1
             }
 
             private string[,] Convert1DArrayTo2DArray(string[] OneDimenionalArray, int NumberOfColumnsOfData)
             {
-            #region S1
 
                 int NumberOfOneDimensionalArrayRows = OneDimenionalArray.GetUpperBound(0) + 1;
                 string EachRowData;
@@ -2253,7 +2155,6 @@ namespace BusinessLogic
 
                 return TwoDimensionalArray;
 
-                #endregion S1
             }
 
 
@@ -2268,7 +2169,6 @@ namespace BusinessLogic
 
             private void StoreData(UserAccountInfoRecords UserAccountsData)
             {
-#region S1
 
                 if (UserAccountsData.Count == 0)
                 {
@@ -2293,7 +2193,6 @@ namespace BusinessLogic
                 UserAccountsData.DataHasBeenChanged = false;
                 Data.Save = true;
 
-                #endregion S1
             }
 
 
@@ -2348,7 +2247,6 @@ namespace BusinessLogic
 
             public bool RetrieveDataFromFile()
             {
-#region S1
 
                 string Data = "";
                 string FileName;
@@ -2368,12 +2266,10 @@ namespace BusinessLogic
                 if (String.IsNullOrEmpty(Data)) return false;
                 else return true;
 
-                #endregion S1
             }
 
             public string GetDataFromFile()
             {
-#region S1
 
                 string Data = "";
                 string FileName;
@@ -2392,14 +2288,12 @@ namespace BusinessLogic
 
                 return Data;
 
-                #endregion S1
             }
 
 
 
             public void UpdateCurrentUserUserName(UserAccountInfoRecords UserAccountRecords)
             {
-#region S1
 
                 foreach (UserAccountInfo UserAccount in UserAccountRecords)
                 {
@@ -2411,13 +2305,11 @@ namespace BusinessLogic
                     }
                 }
 
-                #endregion S1
             }
 
 
             public void UpdateNamesOfUsersEncryptedFiles(UserAccountInfoRecords UserAccountRecords)
             {
-#region S1
 
                 foreach (UserAccountInfo UserAccount in UserAccountRecords)
                 {
@@ -2463,13 +2355,11 @@ namespace BusinessLogic
                     }
                 }
 
-                #endregion S1
             }
 
 
             private string GetUserNameInFileName(string FileName)
             {
-#region S1
 
                 int Pos1 = FileName.IndexOf("UserName_") + 8;
                 int Pos2 = FileName.LastIndexOf(".");
@@ -2479,13 +2369,11 @@ namespace BusinessLogic
 
                 return UserName;
 
-                #endregion S1
             }
 
 
             private string UpdateUserNameInFileName(string FileName, string OldUserName, string NewUserName)
             {
-#region S1
 
                 string OldName = StringFunctions.NormalizeStringValue(OldUserName);
                 string NewName = StringFunctions.NormalizeStringValue(NewUserName);
@@ -2496,13 +2384,11 @@ namespace BusinessLogic
 
                 return FileName;
 
-                #endregion S1
             }
 
 
             public void DeleteEncryptedFilesOfFormerUsers(UserAccountInfoRecords UserAccountRecords)
             {
-#region S1
 
                 if (UserAccountRecords.DeletedUsers.Count > 0)
                 {
@@ -2527,7 +2413,6 @@ namespace BusinessLogic
                     }
                 }
 
-                #endregion S1
             }
 
 
@@ -2550,7 +2435,6 @@ namespace BusinessLogic
 
                 public InitialUserInfo GetData(string Data, out bool ErrorAccessingData)
                 {
-#region S1
 
                     InitialUserInfo Info = new InitialUserInfo();
                     string[] ArrayValues = new string[3];
@@ -2588,7 +2472,6 @@ namespace BusinessLogic
 
                     return Info;
 
-                    #endregion S1
                 }
             }
             #endregion ManageInitialUserData
@@ -2613,7 +2496,6 @@ namespace BusinessLogic
 
             public CreditCardInfoRecords GetCreditCardsData(string DelimitedData, out bool ErrorAccessingData)
             {
-#region S1
 
                 CreditCardInfoRecords CreditCardInfo = new CreditCardInfoRecords();
                 ErrorAccessingData = false;
@@ -2626,8 +2508,8 @@ namespace BusinessLogic
                     DelimitedData = DelimitedData.Replace("\r", "");
 
                     CreditCardInfo CreditCardInfoBit;
-                    string[] TwoDimensionalArray = DelimitedData.Split(new char[] { '\u0007' });
-                    string[,] CreditCardInfoArray = Convert1DArrayTo2DArray(TwoDimensionalArray, 18);
+                    string[] OneDimensionalArray = DelimitedData.Split(new char[] { '\u0007' });
+                    string[,] CreditCardInfoArray = Convert1DArrayTo2DArray(OneDimensionalArray, 18);
 
 
                     int Record = CreditCardInfoArray.GetUpperBound(0) - 1;
@@ -2667,13 +2549,11 @@ namespace BusinessLogic
 
                 return CreditCardInfo;
 
-                #endregion S1
             }
 
 
             public CreditCardInfoRecords GetCreditCardsData(out bool ErrorAccessingData)
             {
-#region S1
 
                 CreditCardInfoRecords CreditCardInfo = new CreditCardInfoRecords();
                 ErrorAccessingData = false;
@@ -2686,8 +2566,8 @@ namespace BusinessLogic
                     Data.Value = Data.Value.Replace("\r", "");
 
                     CreditCardInfo CreditCardInfoBit;
-                    string[] TwoDimensionalArray = Data.Value.Split(new char[] { '\u0007' });
-                    string[,] CreditCardInfoArray = Convert1DArrayTo2DArray(TwoDimensionalArray, 18);
+                    string[] OneDimensionalArray = Data.Value.Split(new char[] { '\u0007' });
+                    string[,] CreditCardInfoArray = Convert1DArrayTo2DArray(OneDimensionalArray, 18);
 
 
                     int Record = CreditCardInfoArray.GetUpperBound(0) - 1;
@@ -2727,7 +2607,6 @@ namespace BusinessLogic
 
                 return CreditCardInfo;
 
-                #endregion S1
             }
 
 
@@ -2745,7 +2624,6 @@ namespace BusinessLogic
 
             private string[,] Convert1DArrayTo2DArray(string[] OneDimenionalArray, int NumberOfColumnsOfData)
             {
-#region S1
 
                 int NumberOfOneDimensionalArrayRows = OneDimenionalArray.GetUpperBound(0) + 1;
                 string EachRowData;
@@ -2775,7 +2653,6 @@ namespace BusinessLogic
 
                 return TwoDimensionalArray;
 
-                #endregion S1
             }
 
 
@@ -2791,7 +2668,6 @@ namespace BusinessLogic
 
             private void StoreData(CreditCardInfoRecords CreditCardsData)
             {
-#region S1
 
                 if (CreditCardsData.Count == 0)
                 {
@@ -2829,7 +2705,6 @@ namespace BusinessLogic
                 CreditCardsData.DataHasBeenChanged = false;
                 Data.Save = true;
 
-                #endregion S1
             }
         }
 
@@ -2852,7 +2727,6 @@ namespace BusinessLogic
 
             public BankInfoRecords GetBanksData(string DelimitedData, out bool ErrorAccessingData)
             {
-#region S1
 
                 BankInfoRecords BankInfo = new BankInfoRecords();
                 ErrorAccessingData = false;
@@ -2865,8 +2739,8 @@ namespace BusinessLogic
                     DelimitedData = DelimitedData.Replace("\r", "");
 
                     BankInfo BankInfoBit;
-                    string[] TwoDimensionalArray = DelimitedData.Split(new char[] { '\u0007' });
-                    string[,] BankInfoArray = Convert1DArrayTo2DArray(TwoDimensionalArray, 5);
+                    string[] OneDimensionalArray = DelimitedData.Split(new char[] { '\u0007' });
+                    string[,] BankInfoArray = Convert1DArrayTo2DArray(OneDimensionalArray, 5);
 
 
                     int Record = BankInfoArray.GetUpperBound(0) - 1;
@@ -2893,13 +2767,11 @@ namespace BusinessLogic
 
                 return BankInfo;
 
-                #endregion S1
             }
 
 
             public BankInfoRecords GetBanksData(out bool ErrorAccessingData)
             {
-#region S1
 
                 BankInfoRecords BankInfo = new BankInfoRecords();
                 ErrorAccessingData = false;
@@ -2912,8 +2784,8 @@ namespace BusinessLogic
                     Data.Value = Data.Value.Replace("\r", "");
 
                     BankInfo BankInfoBit;
-                    string[] TwoDimensionalArray = Data.Value.Split(new char[] { '\u0007' });
-                    string[,] BankInfoArray = Convert1DArrayTo2DArray(TwoDimensionalArray, 5);
+                    string[] OneDimensionalArray = Data.Value.Split(new char[] { '\u0007' });
+                    string[,] BankInfoArray = Convert1DArrayTo2DArray(OneDimensionalArray, 5);
 
 
                     int Record = BankInfoArray.GetUpperBound(0) - 1;
@@ -2940,12 +2812,10 @@ namespace BusinessLogic
 
                 return BankInfo;
 
-                #endregion S1
             }
 
             private string[,] Convert1DArrayTo2DArray(string[] OneDimenionalArray, int NumberOfColumnsOfData)
             {
-#region S1
 
                 int NumberOfOneDimensionalArrayRows = OneDimenionalArray.GetUpperBound(0) + 1;
                 string EachRowData;
@@ -2975,7 +2845,6 @@ namespace BusinessLogic
 
                 return TwoDimensionalArray;
 
-                #endregion S1
             }
 
 
@@ -2991,7 +2860,6 @@ namespace BusinessLogic
 
             private void StoreData(BankInfoRecords BanksData)
             {
-#region S1
 
                 if (BanksData.Count == 0)
                 {
@@ -3016,7 +2884,6 @@ namespace BusinessLogic
                 BanksData.DataHasBeenChanged = false;
                 Data.Save = true;
 
-                #endregion S1
             }
         }
 
@@ -3044,7 +2911,6 @@ namespace BusinessLogic
 
             public GeneralNotesInfoRecords GetGeneralNotesData(string DelimitedData, out bool ErrorAccessingData)
             {
-#region S1
 
                 GeneralNotesInfoRecords GeneralNotesInfo = new GeneralNotesInfoRecords();
                 ErrorAccessingData = false;
@@ -3057,8 +2923,8 @@ namespace BusinessLogic
                     DelimitedData = DelimitedData.Replace("\r", "");
 
                     GeneralNotesInfo GeneralNotesInfoBit;
-                    string[] TwoDimensionalArray = DelimitedData.Split(new char[] { '\u0007' });
-                    string[,] GeneralNotesInfoArray = Convert1DArrayTo2DArray(TwoDimensionalArray, 3);
+                    string[] OneDimensionalArray = DelimitedData.Split(new char[] { '\u0007' });
+                    string[,] GeneralNotesInfoArray = Convert1DArrayTo2DArray(OneDimensionalArray, 3);
 
 
                     int Record = GeneralNotesInfoArray.GetUpperBound(0) - 1;
@@ -3083,12 +2949,10 @@ namespace BusinessLogic
 
                 return GeneralNotesInfo;
 
-                #endregion S1
             }
 
             public GeneralNotesInfoRecords GetGeneralNotesData(out bool ErrorAccessingData)
             {
-#region S1
 
                 GeneralNotesInfoRecords GeneralNotesInfo = new GeneralNotesInfoRecords();
                 ErrorAccessingData = false;
@@ -3101,8 +2965,8 @@ namespace BusinessLogic
                     Data.Value = Data.Value.Replace("\r", "");
 
                     GeneralNotesInfo GeneralNotesInfoBit;
-                    string[] TwoDimensionalArray = Data.Value.Split(new char[] { '\u0007' });
-                    string[,] GeneralNotesInfoArray = Convert1DArrayTo2DArray(TwoDimensionalArray, 3);
+                    string[] OneDimensionalArray = Data.Value.Split(new char[] { '\u0007' });
+                    string[,] GeneralNotesInfoArray = Convert1DArrayTo2DArray(OneDimensionalArray, 3);
 
 
                     int Record = GeneralNotesInfoArray.GetUpperBound(0) - 1;
@@ -3127,12 +2991,10 @@ namespace BusinessLogic
 
                 return GeneralNotesInfo;
 
-                #endregion S1
             }
 
             private string[,] Convert1DArrayTo2DArray(string[] OneDimenionalArray, int NumberOfColumnsOfData)
             {
-#region S1
 
                 int NumberOfOneDimensionalArrayRows = OneDimenionalArray.GetUpperBound(0) + 1;
                 string EachRowData;
@@ -3162,7 +3024,6 @@ namespace BusinessLogic
 
                 return TwoDimensionalArray;
 
-                #endregion S1
             }
 
 
@@ -3178,7 +3039,6 @@ namespace BusinessLogic
 
             private void StoreData(GeneralNotesInfoRecords GeneralNotesData)
             {
-#region S1
 
                 if (GeneralNotesData.Count == 0)
                 {
@@ -3202,7 +3062,6 @@ namespace BusinessLogic
                 GeneralNotesData.DataHasBeenChanged = false;
                 Data.Save = true;
 
-                #endregion S1
             }
         }
 
@@ -3230,7 +3089,6 @@ namespace BusinessLogic
             // This method does not require the User to be logged in
             public string RetrieveDataFromFile()
             {
-#region S1
                 
                 string Data = "";
                 string FileName;
@@ -3253,13 +3111,11 @@ namespace BusinessLogic
 
                 return Data;
 
-                #endregion S1
             }
 
 
             public IntraUserSettingsInfo GetSettingsData(out bool ErrorAccessingData)
             {
-#region S1
 
                 IntraUserSettingsInfo SettingsInfo = new IntraUserSettingsInfo(this);
                 ErrorAccessingData = false;
@@ -3286,7 +3142,6 @@ namespace BusinessLogic
 
                 return SettingsInfo;
 
-                #endregion S1
             }
 
 
@@ -3303,7 +3158,6 @@ namespace BusinessLogic
 
             private void StoreData(IntraUserSettingsInfo SettingsData)
             {
-#region S1
 
                 string Info = SettingsData.DefaultUser + "\n" +
                               SettingsData.DataSyncActivated.ToString();
@@ -3312,7 +3166,6 @@ namespace BusinessLogic
                 SettingsData.DataHasBeenChanged = false;
                 Data.Save = true;
 
-                #endregion S1
             }
 
 
@@ -3373,7 +3226,7 @@ namespace BusinessLogic
             private FileError CreditCardRecordsDecryptionStatus;
             private FileError BankRecordsDecryptionStatus;
             private FileError GeneralNoteRecordsDecryptionStatus;
-            private FileError ErrorOccurredDecryptingInitialUserData;
+            private FileError InitialUserDataDecryptionStatus;
 
 
             private bool ErrorOccurredAccessingPasswordRecords = false;
@@ -3710,7 +3563,7 @@ namespace BusinessLogic
             {
                 string Data = "";
 
-                Data = Parent.DecryptInitialData(out ErrorOccurredDecryptingInitialUserData);
+                Data = Parent.DecryptInitialData(out InitialUserDataDecryptionStatus);
 
                 return Parent.UserAccounts.InitialUserData.GetData(Data, out ErrorOccurredAccessingInitialUserData);
             }
@@ -3722,7 +3575,7 @@ namespace BusinessLogic
                 bool DataSynchronized = false;
 
                 // If the authentication file exists but can no longer be decrypted with the current password, the user is logged out
-                if (ErrorOccurredDecryptingInitialUserData.ErrorOccurred && ErrorOccurredDecryptingInitialUserData.FileDoesNotExist == false)
+                if (InitialUserDataDecryptionStatus.ErrorOccurred && InitialUserDataDecryptionStatus.FileDoesNotExist == false)
                 {
                     Parent.Parent.LogUserOutOfApplication();
                     DataSynchronized = true;
@@ -3938,7 +3791,6 @@ namespace BusinessLogic
 
             public SettingsInfo GetSettingsData(out bool ErrorAccessingData)
             {
-                #region S1
 
                 SettingsInfo SettingsData = new SettingsInfo();
                 ErrorAccessingData = false;
@@ -3980,7 +3832,6 @@ namespace BusinessLogic
 
                 return SettingsData;
 
-                #endregion S1
             }
 
 
@@ -3997,7 +3848,6 @@ namespace BusinessLogic
 
             private void StoreData(SettingsInfo SettingsData)
             {
-                #region S1
 
                 string Info = SettingsData.PasswordsData.DoNotShowUpdateCategoryMessageForManageListAgain + "\n" +
                               SettingsData.PasswordsData.ShowAllRecords + "\n" +
@@ -4017,7 +3867,6 @@ namespace BusinessLogic
                 SettingsData.DataHasBeenChanged = false;
                 Data.Save = true;
 
-                #endregion S1
             }
         }
 
@@ -4054,7 +3903,6 @@ namespace BusinessLogic
 
             public CategoryRecords GetCategoriesData(string DelimitedData, out bool ErrorAccessingData)
             {
-#region S1
 
                 CategoryRecords CategoryInfo = new CategoryRecords();
                 ErrorAccessingData = false;
@@ -4090,13 +3938,11 @@ namespace BusinessLogic
 
                 return CategoryInfo;
 
-                #endregion S1
             }
 
 
             public CategoryRecords GetCategoriesData(out bool ErrorAccessingData)
             {
-#region S1
 
                 CategoryRecords CategoryInfo = new CategoryRecords();
                 ErrorAccessingData = false;
@@ -4132,7 +3978,6 @@ namespace BusinessLogic
 
                 return CategoryInfo;
 
-                #endregion S1
             }
 
 
@@ -4149,7 +3994,6 @@ namespace BusinessLogic
 
             protected void StoreData(CategoryRecords CategoriesData)
             {
-#region S1
 
                 if (CategoriesData.Count == 0)
                 {
@@ -4170,7 +4014,6 @@ namespace BusinessLogic
                 CategoriesData.DataHasBeenChanged = false;
                 Data.Save = true;
 
-                #endregion S1
             }
         }
 
@@ -4190,7 +4033,6 @@ namespace BusinessLogic
             
             public new CategoryRecords GetCategoriesData(string DelimitedData, out bool ErrorAccessingData)
             {
-#region S1
 
                 CategoryRecords CategoryInfo = new CategoryRecords();
                 ErrorAccessingData = false;
@@ -4226,13 +4068,11 @@ namespace BusinessLogic
 
                 return CategoryInfo;
 
-                #endregion S1
             }
 
             
             public new CategoryRecords GetCategoriesData(out bool ErrorAccessingData)
             {
-#region S1
 
                 CategoryRecords CategoryInfo = new CategoryRecords();
                 ErrorAccessingData = false;
@@ -4268,7 +4108,6 @@ namespace BusinessLogic
 
                 return CategoryInfo;
 
-                #endregion S1
             }
 
 
