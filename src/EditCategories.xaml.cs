@@ -318,7 +318,7 @@ namespace DC_Password_Saver
         private void DeleteCategory_menuitem_Click(object sender, RoutedEventArgs e)
         {
             if (MenuButtonsDisplay == OperationMode.ManageCategoriesList) ManageList.Delete();
-            else SelectCategories.Delete((true));
+            else SelectCategories.Delete(true);
         } // DeleteCategory_menuitem_Click
 
         private void SelectCategoriesCanvas_Names_combobox_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -980,8 +980,7 @@ namespace DC_Password_Saver
 
                 foreach (ListBoxItem item in Parent.ManageListCanvas_Names_listbox.Items)
                 {
-                    ListBoxItem listboxItem = item;
-                    if (string.Equals((string) listboxItem.Content, Item, StringComparison.OrdinalIgnoreCase))
+                    if (string.Equals((string) item.Content, Item, StringComparison.OrdinalIgnoreCase))
                     {
                         Result = true;
                         break;
@@ -1289,8 +1288,7 @@ namespace DC_Password_Saver
 
                 foreach (ListBoxItem item in Parent.SelectCategoriesCanvas_Names_listbox.Items)
                 {
-                    ListBoxItem listboxItem = item;
-                    if (string.Equals((string) listboxItem.Content, Item, StringComparison.OrdinalIgnoreCase))
+                    if (string.Equals((string) item.Content, Item, StringComparison.OrdinalIgnoreCase))
                     {
                         Result = true;
                         break;

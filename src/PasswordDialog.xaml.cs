@@ -28,13 +28,13 @@ namespace DC_Password_Saver
         // Call after setting Owner (the main window): loads the user names of the data file being opened
         public void Initialize()
         {
-            MainWindow MainWindow1 = (MainWindow)Owner;
+            MainWindow OwnerWindow = (MainWindow)Owner;
             bool ErrorAccessingData;
 
-            UserAccountInfoRecords Records = MainWindow1.DataManager.UserAccounts.GetUserAccountsData(out ErrorAccessingData);
+            UserAccountInfoRecords Records = OwnerWindow.DataManager.UserAccounts.GetUserAccountsData(out ErrorAccessingData);
 
             // As at the start, a user list that cannot be read is reported before the names that could be read are shown
-            if (ErrorAccessingData && MainWindow1.TryingToAccessIncompatibleVersionOfDataMessagePrompt(true) == CustomMessageBox.Selection.OnlineHelp) MainWindow1.CallDataConflictOnlineHelp();
+            if (ErrorAccessingData && OwnerWindow.TryingToAccessIncompatibleVersionOfDataMessagePrompt(true) == CustomMessageBox.Selection.OnlineHelp) OwnerWindow.CallDataConflictOnlineHelp();
 
             UserName_combobox.Items.Clear();
 
@@ -45,7 +45,7 @@ namespace DC_Password_Saver
                 item.Content = record.UserName;
                 UserName_combobox.Items.Add(item);
 
-                if (string.Equals(MainWindow1.DataManager.CurrentUser.UserName, record.UserName, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(OwnerWindow.DataManager.CurrentUser.UserName, record.UserName, StringComparison.OrdinalIgnoreCase))
                     UserName_combobox.SelectedIndex = UserName_combobox.Items.Count - 1;
             }
 
@@ -62,7 +62,7 @@ namespace DC_Password_Saver
     // ********************************
         private void OK_menuitem_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow MainWindow1 = (MainWindow)Owner;
+            MainWindow OwnerWindow = (MainWindow)Owner;
 
             var item = (ComboBoxItem)UserName_combobox.SelectedItem;
             string userName = (item == null) ? "" : item.Content.ToString();
@@ -78,7 +78,7 @@ namespace DC_Password_Saver
             else
             {
                 // As the login screen does; on success AuthenticateUser has set the current user (name, password, id, roles)
-                var authenticate = MainWindow1.DataManager.UserAccounts.AuthenticateUser(userName, Password_passwordbox.Password);
+                var authenticate = OwnerWindow.DataManager.UserAccounts.AuthenticateUser(userName, Password_passwordbox.Password);
 
                 if (authenticate == ManageData.ManageUserAccountsData.Authentication.UserAuthenticated)
                 {
