@@ -259,12 +259,12 @@ namespace DC_Password_Saver
       {
         int start = BanksNoteTextBox.TextBoxControl.SelectionStart ;
         
-        int numberOfCharsDeleted = 0 ;
+        int numberOfRetractedCursorPositions = 0 ;
 
         if ( BanksNoteTextBox.TextBoxControl.SelectionLength > 0 )
         { BanksNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString( BanksNoteTextBox.ActualText , start , BanksNoteTextBox.TextBoxControl.SelectionLength ) ; }
         else if ( BanksNoteTextBox.TextBoxControl.SelectionLength == 0 )
-        { BanksNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteTextInString( BanksNoteTextBox.ActualText , start , out numberOfCharsDeleted ) ; }
+        { BanksNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteTextInString( BanksNoteTextBox.ActualText , start , out numberOfRetractedCursorPositions ) ; }
         
         BanksNoteTextBox.TextBoxControl.SelectionStart = start ;
 
@@ -277,17 +277,17 @@ namespace DC_Password_Saver
       {
         int start = BanksNoteTextBox.TextBoxControl.SelectionStart ;
         
-        int numberOfCharsDeleted = 0 ;
+        int numberOfRetractedCursorPositions = 0 ;
         
         if ( ( ( start - 1 ) < 0 ) && BanksNoteTextBox.TextBoxControl.SelectionLength == 0 ){ }
         else
         {
           if ( BanksNoteTextBox.TextBoxControl.SelectionLength > 0 )
-          { BanksNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString( BanksNoteTextBox.ActualText , start , BanksNoteTextBox.TextBoxControl.SelectionLength ) ; numberOfCharsDeleted = 1 ; }
+          { BanksNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString( BanksNoteTextBox.ActualText , start , BanksNoteTextBox.TextBoxControl.SelectionLength ) ; numberOfRetractedCursorPositions = 1 ; }
           else if ( BanksNoteTextBox.TextBoxControl.SelectionLength == 0 )
-          { BanksNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteTextInString( BanksNoteTextBox.ActualText , ( start - 1 ) , out numberOfCharsDeleted ) ; }
+          { BanksNoteTextBox.ActualText = BusinessLogic.StringFunctions.DeleteTextInString( BanksNoteTextBox.ActualText , ( start - 1 ) , out numberOfRetractedCursorPositions ) ; }
           
-          BanksNoteTextBox.TextBoxControl.SelectionStart = ( start - 1 + numberOfCharsDeleted ) ;
+          BanksNoteTextBox.TextBoxControl.SelectionStart = ( start - 1 + numberOfRetractedCursorPositions ) ;
 
           BanksNoteTextBox.TextBoxControl.SelectionLength = 0 ;
 

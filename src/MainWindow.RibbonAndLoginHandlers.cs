@@ -23,8 +23,7 @@ namespace DC_Password_Saver
         {
             Copy_ribbonbutton_Click(sender, e);
 
-            IInputElement el = Keyboard.FocusedElement;
-            FrameworkElement focusedControl = el as FrameworkElement;
+            FrameworkElement focusedControl = Keyboard.FocusedElement as FrameworkElement;
             if (focusedControl == null) return;
 
             int SelectionStart;
@@ -398,10 +397,10 @@ namespace DC_Password_Saver
             }
             else if (e.Command == ApplicationCommands.Paste)
             {
-                string selectedtextbox_text = Clipboard.GetText();
+                string clipboardText = Clipboard.GetText();
                 int selectionstart = PasswordTextBox.TextBoxControl.SelectionStart;
-                PasswordTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString(PasswordTextBox.ActualText, selectionstart, PasswordTextBox.TextBoxControl.SelectionLength).Insert(selectionstart, selectedtextbox_text);
-                PasswordTextBox.TextBoxControl.SelectionStart = selectionstart + selectedtextbox_text.Length;
+                PasswordTextBox.ActualText = BusinessLogic.StringFunctions.DeleteSelectedTextInString(PasswordTextBox.ActualText, selectionstart, PasswordTextBox.TextBoxControl.SelectionLength).Insert(selectionstart, clipboardText);
+                PasswordTextBox.TextBoxControl.SelectionStart = selectionstart + clipboardText.Length;
                 e.Handled = true;
             }
         }

@@ -13,8 +13,7 @@ namespace DC_Password_Saver
         {
             String cbstr = Clipboard.GetText();
 
-            IInputElement ie = Keyboard.FocusedElement as IInputElement;
-            FrameworkElement fe = ie as FrameworkElement;
+            FrameworkElement fe = Keyboard.FocusedElement as FrameworkElement;
             if (fe == null) return;
             int ssval;
             String strval;
@@ -256,8 +255,7 @@ namespace DC_Password_Saver
 
         private void Copy_ribbonbutton_Click(Object sender, RoutedEventArgs e)
         {
-            IInputElement ie = Keyboard.FocusedElement as IInputElement;
-            FrameworkElement fe = ie as FrameworkElement;
+            FrameworkElement fe = Keyboard.FocusedElement as FrameworkElement;
             if (fe == null) return;
 
             if (fe.Name == PasswordsCanvas_Name_textbox.Name) Clipboard.SetText(PasswordsCanvas_Name_textbox.SelectedText);
