@@ -26,10 +26,10 @@ namespace DC_Password_Saver
     [DllImport("user32.dll")]
     private static extern IntPtr DestroyMenu(IntPtr hWnd);
 
-    const uint MF_BYCOMMAND = (uint)0x00000000;
-    const uint MF_GRAYED = (uint)0x00000001;
-    const UInt32 SC_CLOSE = (UInt32)0xF060;
-    const uint MF_ENABLED = (uint)0x00000000;
+    const uint MF_BYCOMMAND = 0x00000000;
+    const uint MF_GRAYED = 0x00000001;
+    const UInt32 SC_CLOSE = 0xF060;
+    const uint MF_ENABLED = 0x00000000;
 
     public BusinessLogic.ManageData DataManager;
     public ManageStatusBar StatusBarManager;
@@ -77,18 +77,18 @@ namespace DC_Password_Saver
       {
       menuHandle = GetSystemMenu(_windowHandle, false);
 
-      if((IntPtr)IntPtr.Zero != menuHandle) EnableMenuItem(menuHandle,SC_CLOSE,MF_GRAYED); // this should never be false
+      if(IntPtr.Zero != menuHandle) EnableMenuItem(menuHandle,SC_CLOSE,MF_GRAYED); // this should never be false
       }
 
     public void EnableCloseButton()
       {
-      if((IntPtr)IntPtr.Zero != menuHandle) EnableMenuItem(menuHandle,SC_CLOSE,MF_BYCOMMAND); // this should never be false
+      if(IntPtr.Zero != menuHandle) EnableMenuItem(menuHandle,SC_CLOSE,MF_ENABLED); // this should never be false
       }
 
     protected override void OnClosing(CancelEventArgs e)
       {
       base.OnClosing(e);
-      if(menuHandle != (IntPtr)IntPtr.Zero) DestroyMenu(menuHandle); // Do we need to do this? It's borrowed from an example.
+      if(menuHandle != IntPtr.Zero) DestroyMenu(menuHandle); // Do we need to do this? It's borrowed from an example.
       }
 
     private void MainWindow_SourceInitialized(object sender,EventArgs e)

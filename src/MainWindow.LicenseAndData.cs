@@ -231,35 +231,35 @@ namespace DC_Password_Saver
 
         public void LoadData()
         {
-            bool DataConflictEncountered1 = false;
-            bool DataConflictEncountered2 = false;
+            bool DataConflictEncountered = false;
+            bool AnyDataConflictEncountered = false;
             SetAdministratorAccessibleFeatures();
 
             DataManager.GetEncryptedData();
 
-            Passwords.Records = DataManager.Passwords.GetPasswordsData(out DataConflictEncountered1);
-            if (DataConflictEncountered1) DataConflictEncountered2 = true;
+            Passwords.Records = DataManager.Passwords.GetPasswordsData(out DataConflictEncountered);
+            if (DataConflictEncountered) AnyDataConflictEncountered = true;
 
-            Passwords.Categories = DataManager.Passwords.Categories.GetCategoriesData(out DataConflictEncountered1);
-            if (DataConflictEncountered1) DataConflictEncountered2 = true;
+            Passwords.Categories = DataManager.Passwords.Categories.GetCategoriesData(out DataConflictEncountered);
+            if (DataConflictEncountered) AnyDataConflictEncountered = true;
 
-            CreditCards.Records = DataManager.CreditCards.GetCreditCardsData(out DataConflictEncountered1);
-            if (DataConflictEncountered1) DataConflictEncountered2 = true;
+            CreditCards.Records = DataManager.CreditCards.GetCreditCardsData(out DataConflictEncountered);
+            if (DataConflictEncountered) AnyDataConflictEncountered = true;
 
-            Banks.Records = DataManager.Banks.GetBanksData(out DataConflictEncountered1);
-            if (DataConflictEncountered1) DataConflictEncountered2 = true;
+            Banks.Records = DataManager.Banks.GetBanksData(out DataConflictEncountered);
+            if (DataConflictEncountered) AnyDataConflictEncountered = true;
 
-            GeneralNotes.Records = DataManager.GeneralNotes.GetGeneralNotesData(out DataConflictEncountered1);
-            if (DataConflictEncountered1) DataConflictEncountered2 = true;
+            GeneralNotes.Records = DataManager.GeneralNotes.GetGeneralNotesData(out DataConflictEncountered);
+            if (DataConflictEncountered) AnyDataConflictEncountered = true;
 
-            GeneralNotes.Categories = DataManager.GeneralNotes.Categories.GetCategoriesData(out DataConflictEncountered1);
-            if (DataConflictEncountered1) DataConflictEncountered2 = true;
+            GeneralNotes.Categories = DataManager.GeneralNotes.Categories.GetCategoriesData(out DataConflictEncountered);
+            if (DataConflictEncountered) AnyDataConflictEncountered = true;
 
-            Settings = DataManager.Settings.GetSettingsData(out DataConflictEncountered1);
-            if (DataConflictEncountered1) DataConflictEncountered2 = true;
+            Settings = DataManager.Settings.GetSettingsData(out DataConflictEncountered);
+            if (DataConflictEncountered) AnyDataConflictEncountered = true;
 
             CustomMessageBox.Selection DataConflictMessagePromptResult;
-            if (DataConflictEncountered2)
+            if (AnyDataConflictEncountered)
             {
                 DataConflictMessagePromptResult = TryingToAccessIncompatibleVersionOfDataMessagePrompt(true);
                 if (DataConflictMessagePromptResult == CustomMessageBox.Selection.OnlineHelp) CallDataConflictOnlineHelp();
