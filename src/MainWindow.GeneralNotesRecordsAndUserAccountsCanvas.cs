@@ -19,10 +19,8 @@ namespace DC_Password_Saver
     {
         public partial class GeneralNotesCanvas
         {
-            // Instances
             public partial class ManageRecords
             {
-                // Flags
                 public bool DeleteCurrentRecord()
                 {
                     bool Result = false;
@@ -56,7 +54,6 @@ namespace DC_Password_Saver
                     return Result;
                 }
 
-                // Flags
                 private CustomMessageBox.Selection DeleteRecordMessagePrompt()
                 {
                     CustomMessageBox Popup = new CustomMessageBox()
@@ -71,7 +68,6 @@ namespace DC_Password_Saver
                     return Popup.SelectionResult;
                 }
 
-                // Flags
                 public bool ShowAllRecords
                 {
                     get { return show_all_records; }
@@ -100,7 +96,6 @@ namespace DC_Password_Saver
                     }
                 }
 
-                // Flags
                 public void SortRecords()
                 {
                     Parent.Parent.GeneralNotes.CurrentRecords.Sorter.SortRecords();
@@ -108,7 +103,6 @@ namespace DC_Password_Saver
                     LoadRecords(true);
                 }
 
-                // Flags
                 public void UpdateCategoryComboBox()
                 {
                     if (Parent.Categories.DataJustChanged == true)
@@ -174,7 +168,6 @@ namespace DC_Password_Saver
                     }
                 }
 
-                // Flags
                 public bool DetermineIfCategoryInString(string Category, string ExaminedValue)
                 {
                     bool Result = false;
@@ -191,7 +184,6 @@ namespace DC_Password_Saver
                     return Result;
                 }
 
-                // Flags
                 public List<string> GetCategoriesData(string Data)
                 {
                     List<string> Result = new List<string>();
@@ -205,7 +197,6 @@ namespace DC_Password_Saver
                     return Result;
                 }
 
-                // Flags
                 public bool HideNoteValue
                 {
                     get { return hide_note_value; }
@@ -228,7 +219,6 @@ namespace DC_Password_Saver
                     }
                 }
 
-                // Flags
                 public void NotePreviewTextInput(string InputText)
                 {
                     int InsertionIndex = Parent.Parent.GeneralNotesNoteTextBox.TextBoxControl.SelectionStart;
@@ -253,14 +243,12 @@ namespace DC_Password_Saver
                 public ThirdControlRow ThirdRow;
                 public FourthControlRow FourthRow;
 
-                // Flags
                 public ScrollElements(GeneralNotesCanvas PARENT)
                 {
                     Parent = PARENT;
                     InitializeCanvasControlRows();
                 }
 
-                // Flags
                 // These function deals with the visibility of rows attached to the canvas.
                 private void InitializeCanvasControlRows()
                 {
@@ -283,7 +271,6 @@ namespace DC_Password_Saver
                     FourthRow.Category_combobox = Parent.Parent.GeneralNotesCanvas_Category_combobox;
                 }
 
-                // Flags
                 public void MoveCanvas(double ScrollBarValue)
                 {
                     // Move the canvas.  We want to keep the canvas within a virtual space
@@ -293,7 +280,6 @@ namespace DC_Password_Saver
                     AutoSetCanvasControlsVisibility(YAxisPosition);
                 }
 
-                // Flags
                 public void AutoSetCanvasControlsVisibility(double CanvasPosition)
                 {
                     if (CanvasPosition < 20 && CanvasPosition > -40)
@@ -333,7 +319,6 @@ namespace DC_Password_Saver
                     }
                 }
 
-                // Instances
                 public class FirstControlRow
                 {
                     // Instances
@@ -342,10 +327,8 @@ namespace DC_Password_Saver
                     public ListBox Names_listbox;
                     public TextBox Name_textbox;
 
-                    // Flags
                     private Visibility row_visibility;
 
-                    // Flags
                     public Visibility RowVisibiliy
                     {
                         get { return row_visibility; }
@@ -363,17 +346,14 @@ namespace DC_Password_Saver
                     }
                 }
                 
-                // Instances
                 public class SecondControlRow
                 {
                     // Instances
                     public Label Categories_label;
                     public TextBox Categories_textbox;
 
-                    // Flags
                     private Visibility row_visibility;
 
-                    // Flags
                     public Visibility RowVisibiliy
                     {
                         get { return row_visibility; }
@@ -389,7 +369,6 @@ namespace DC_Password_Saver
                     }
                 }
                 
-                // Instances
                 public class ThirdControlRow
                 {
                     // Instances
@@ -399,10 +378,8 @@ namespace DC_Password_Saver
                     public Button Back_button;
                     public Button Forward_button;
 
-                    // Flags
                     private Visibility row_visibility;
 
-                    // Flags
                     public Visibility RowVisibiliy
                     {
                         get { return row_visibility; }
@@ -420,17 +397,14 @@ namespace DC_Password_Saver
                         }
                     }
                 }
-                // Instances
                 public class FourthControlRow
                 {
                     // Instances
                     public Label Category_label;
                     public ComboBox Category_combobox;
 
-                    // Flags
                     private Visibility row_visibility;
 
-                    // Flags
                     public Visibility RowVisibiliy
                     {
                         get { return row_visibility; }
@@ -448,14 +422,12 @@ namespace DC_Password_Saver
             }
         }
 
-        // Instances
         public partial class UserAccountsCanvas
         {
             // Instances
             public MainWindow Parent;
             public ScrollElements Scroller;
 
-            // Flags
             private double PreviousWindowHeight = 0;
             public BusinessLogic.UserAccountInfoRecords Records;
             public ManageRecords RecordsManager;
@@ -468,7 +440,6 @@ namespace DC_Password_Saver
             private UpdateRecordService update_record;
             private bool controls_disabled_and_cleared;
 
-            // Flags
             public UserAccountsCanvas(MainWindow PARENT)
             {
                 Parent = PARENT;
@@ -480,7 +451,6 @@ namespace DC_Password_Saver
                 Parent.UserAccountsCanvas_RecordIndicator_label.LayoutUpdated += CurrentRecordNumberIndicator_LayoutUpdated;
             }
 
-            // Flags
             public bool DisableControlsForUpdatingRecord
             {
                 get { return disable_controls_for_updating_record; }
@@ -547,7 +517,6 @@ namespace DC_Password_Saver
                 get { return update_record; }
             }
 
-            // Flags
             public void DisableAndClearControls(bool ClearUserNamesListBox)
             {
                 controls_disabled_and_cleared = true;
@@ -566,7 +535,6 @@ namespace DC_Password_Saver
                 Parent.UserAccountsCanvas_Forward_button.IsEnabled = false;
             }
 
-            // Flags
             public void EnableControls()
             {
                 controls_disabled_and_cleared = false;
@@ -593,13 +561,11 @@ namespace DC_Password_Saver
                     Parent.UserAccountsCanvas_Administrator_checkbox.IsEnabled = true;
             }
 
-            // Flags
             public bool ControlsDisabledAndCleared
             {
                 get { return controls_disabled_and_cleared; }
             }
 
-            // Flags
             public void UpdateCurrentRecordNumberIndicatorForZeroRecords()
             {
                 string Indicator = "[0 of 0]";
@@ -607,7 +573,6 @@ namespace DC_Password_Saver
                 Parent.UserAccountsCanvas_RecordIndicator_label.UpdateLayout();
             }
 
-            // Flags
             public void UpdateCurrentRecordNumberIndicator(int RecordIndex)
             {
                 string Indicator = "[" + (RecordIndex + 1).ToString() + " of " +
@@ -616,17 +581,14 @@ namespace DC_Password_Saver
                 Parent.UserAccountsCanvas_RecordIndicator_label.UpdateLayout();
             }
 
-            // Flags
             private void CurrentRecordNumberIndicator_LayoutUpdated(object sender, EventArgs e)
             {
-                double LeftVerticalAxis;
+                double NewLeft;
                 double ActualLabelWidth = Parent.UserAccountsCanvas_RecordIndicator_label.ActualWidth;
-                double WindowCenter = 0 + ((120 - ActualLabelWidth) / 2);
-                LeftVerticalAxis = WindowCenter;
-                Canvas.SetLeft(Parent.UserAccountsCanvas_RecordIndicator_label, LeftVerticalAxis);
+                NewLeft = 0 + ((120 - ActualLabelWidth) / 2);
+                Canvas.SetLeft(Parent.UserAccountsCanvas_RecordIndicator_label, NewLeft);
             }
 
-            // Flags
             public void AutoPositionCanvas(double WindowHeight)
             {
                 if ((Parent.UserAccounts_canvas.Margin.Top < 138) && ((WindowHeight - Parent.UserAccounts_canvas.Margin.Top) >= 190))
@@ -643,7 +605,6 @@ namespace DC_Password_Saver
                 PreviousWindowHeight = WindowHeight;
             }
 
-            // Flags
             public void AutoPositionScrollBarThumb()
             {
                 try
@@ -665,16 +626,15 @@ namespace DC_Password_Saver
             }
             public void AdjustScrollBarThumbSize()
             {
-                double Ystart = Parent.Height - 138 - 240;
-                double Yscale = 43;
+                double AvailableSpace = Parent.Height - 138 - 240;
+                double TotalHypotheticalCanvasMove = 43;
                 try
                 {
-                    Parent.MainVertical_scrollbar.ViewportSize = (500 * Ystart / Yscale);
+                    Parent.MainVertical_scrollbar.ViewportSize = (500 * AvailableSpace / TotalHypotheticalCanvasMove);
                 }
                 catch { }
             }
 
-            // Flags
             public void MoveCanvasViaMouseWheelInput(MouseWheelEventArgs e)
             {
                 if (Parent.MainVertical_scrollbar.Visibility == Visibility.Visible)
@@ -699,7 +659,6 @@ namespace DC_Password_Saver
                 }
             }
 
-            // Instances
             public class UpdateRecordService
             {
                 // Instances
@@ -715,13 +674,11 @@ namespace DC_Password_Saver
                 public bool owner_field_setting_has_changed = false;
                 public bool user_field_setting_has_changed = false;
 
-                // Flags
                 public UpdateRecordService(UserAccountsCanvas ParentReference)
                 {
                     Parent = ParentReference;
                 }
 
-                // Flags
                 public void ResetFlags(bool SetFocusOnListBox)
                 {
                     UserNameFieldHasFocus = false;
@@ -736,7 +693,6 @@ namespace DC_Password_Saver
                         Parent.Parent.UserAccountsCanvas_UserNames_listbox.Focus();
                 }
 
-                // Flags
                 public bool UserNameFieldTextHasChanged
                 {
                     get { return username_field_text_has_changed; }
@@ -772,7 +728,6 @@ namespace DC_Password_Saver
                     }
                 }
 
-                // Flags
                 public bool OwnerFieldSettingHasChanged
                 {
                     get { return owner_field_setting_has_changed; }
@@ -791,7 +746,6 @@ namespace DC_Password_Saver
                     }
                 }
 
-                // Flags
                 public bool UserFieldSettingHasChanged
                 {
                     get { return user_field_setting_has_changed; }
@@ -811,7 +765,6 @@ namespace DC_Password_Saver
                 }
             }
 
-            // Instances
             public partial class ManageRecords
             {
                 // Instances
@@ -825,7 +778,6 @@ namespace DC_Password_Saver
                 // Flags
                 public bool RecordJustAdded = false;
 
-                // Flags
                 public ManageRecords(UserAccountsCanvas PARENT)
                 {
                     Parent = PARENT;
