@@ -376,14 +376,14 @@ namespace DC_Password_Saver
 
                 public void AutoSetPaymentTypeOtherTextBoxVisibility()
                 {
-                    if (Parent.Scroller.SecondRow.RowVisibiliy == Visibility.Visible && Parent.Parent.CreditCardsCanvas_PaymentType_combobox.SelectedIndex == 4) Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Visibility = Visibility.Visible; else Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Visibility = Visibility.Hidden;
+                    if (Parent.Scroller.SecondRow.RowVisibiliy == Visibility.Visible && Parent.Parent.CreditCardsCanvas_PaymentType_combobox.SelectedIndex == (int)BusinessLogic.CreditCardInfo.PaymentTypeOptions.Other) Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Visibility = Visibility.Visible; else Parent.Parent.CreditCardsCanvas_PaymentTypeOther_textbox.Visibility = Visibility.Hidden;
                 }
 
                 public void AutoSetCopyPaymentTypeOtherFieldCommandVisibility()
                 {
                     if (Parent.Parent.DataBeingDisplayed != MainWindow.DisplayableData.CreditCards) return;
 
-                    if (Parent.Parent.CreditCardsCanvas_PaymentType_combobox.SelectedIndex == 4) Parent.Parent.CopyPaymentTypeOther_ribbonsplitmenuitem.Visibility = Visibility.Visible; else Parent.Parent.CopyPaymentTypeOther_ribbonsplitmenuitem.Visibility = Visibility.Collapsed;
+                    if (Parent.Parent.CreditCardsCanvas_PaymentType_combobox.SelectedIndex == (int)BusinessLogic.CreditCardInfo.PaymentTypeOptions.Other) Parent.Parent.CopyPaymentTypeOther_ribbonsplitmenuitem.Visibility = Visibility.Visible; else Parent.Parent.CopyPaymentTypeOther_ribbonsplitmenuitem.Visibility = Visibility.Collapsed;
                 }
                 #endregion
 
@@ -815,7 +815,7 @@ namespace DC_Password_Saver
                                 PaymentType_label.Visibility = row_visibility;
                                 PaymentType_combobox.Visibility = row_visibility;
 
-                                if (row_visibility == Visibility.Visible && Parent.Parent.Parent.CreditCardsCanvas_PaymentType_combobox.SelectedIndex == 4) PaymentTypeOther_textbox.Visibility = Visibility.Visible; else PaymentTypeOther_textbox.Visibility = Visibility.Hidden;
+                                if (row_visibility == Visibility.Visible && Parent.Parent.Parent.CreditCardsCanvas_PaymentType_combobox.SelectedIndex == (int)BusinessLogic.CreditCardInfo.PaymentTypeOptions.Other) PaymentTypeOther_textbox.Visibility = Visibility.Visible; else PaymentTypeOther_textbox.Visibility = Visibility.Hidden;
                             }
                         }
                     }
@@ -1136,12 +1136,12 @@ namespace DC_Password_Saver
 
             private void CurrentRecordNumberIndicator_LayoutUpdated(object sender, EventArgs e)
             {
-                double MaxX = 0.0;
+                double NewLeft = 0.0;
                 double IndicatorWidth = Parent.BanksCanvas_RecordIndicator_label.ActualWidth;
 
-                MaxX = 0.0 + ((120.0 - IndicatorWidth) / 2.0);
+                NewLeft = 0.0 + ((120.0 - IndicatorWidth) / 2.0);
 
-                Canvas.SetLeft(Parent.BanksCanvas_RecordIndicator_label, MaxX);
+                Canvas.SetLeft(Parent.BanksCanvas_RecordIndicator_label, NewLeft);
             }
 
             public void AutoPositionCanvas(double WindowHeight)

@@ -20,7 +20,7 @@ namespace DC_Password_Saver
 				private void LoadCategoryComboBox()
 				{
 					ComboBoxItem comboboxItem;
-					bool monitorInitialCategoryAssignment = false;
+					bool initialCategoryAssigned = false;
 					Parent.Parent.PasswordsCanvas_Category_combobox.Items.Clear();
 					
 					if (Parent.Categories.Count <= 0)
@@ -35,13 +35,13 @@ namespace DC_Password_Saver
 						comboboxItem = new ComboBoxItem();
   					comboboxItem.Content = c;
   					Parent.Parent.PasswordsCanvas_Category_combobox.Items.Add(comboboxItem);
-						if (monitorInitialCategoryAssignment) continue;
+						if (initialCategoryAssigned) continue;
 						if (string.IsNullOrEmpty(Parent.Parent.Settings.PasswordsData.CurrentCategory)) continue;
 						if (!string.Equals(Parent.Parent.Settings.PasswordsData.CurrentCategory, c, StringComparison.OrdinalIgnoreCase)) continue;
 						Parent.Parent.PasswordsCanvas_Category_combobox.SelectedIndex = Parent.Parent.PasswordsCanvas_Category_combobox.Items.Count - 1;
-						monitorInitialCategoryAssignment = true;
+						initialCategoryAssigned = true;
 					}
-					if (!monitorInitialCategoryAssignment && Parent.Parent.PasswordsCanvas_Category_combobox.Items.Count > 0) Parent.Parent.PasswordsCanvas_Category_combobox.SelectedIndex = 0;
+					if (!initialCategoryAssigned && Parent.Parent.PasswordsCanvas_Category_combobox.Items.Count > 0) Parent.Parent.PasswordsCanvas_Category_combobox.SelectedIndex = 0;
 					Parent.Parent.Settings.PasswordsData.SelectionChangeInitiatedByCode = false;
 				}
 				#endregion
@@ -207,7 +207,7 @@ namespace DC_Password_Saver
 		    
 				public bool NotifyUserIfRecordIsBeingAddedOrModified()
 				{
-					bool recordIsBeingAdded = false;
+					bool recordIsBeingAddedOrModified = false;
 					
 					if (RecordBeingAdded || RecordBeingUpdated)
 					{
@@ -220,9 +220,9 @@ namespace DC_Password_Saver
 						customMessage.Buttons = CustomMessageBox.MessageBoxButton.OK;
 						customMessage.Image = CustomMessageBox.MessageBoxImage.Information;
 						customMessage.ShowDialog();
-						recordIsBeingAdded = true;
+						recordIsBeingAddedOrModified = true;
 					}
-					return recordIsBeingAdded;
+					return recordIsBeingAddedOrModified;
 				}
 				public bool DeleteCurrentRecord()
 				{
@@ -391,8 +391,8 @@ namespace DC_Password_Saver
 					{
 						hide_note_value = value;
 						int previousCursorPosition = 0;
-						bool notePreviouslyHidden = Parent.Parent.Passwords.UpdateRecord.NoteFieldTextHasChanged;
-						if (!notePreviouslyHidden) Parent.Parent.Passwords.UpdateRecord.NoteFieldHasFocus = Parent.Parent.Passwords.UpdateRecord.NoteFieldTextHasChanged = false;
+						bool noteFieldTextHasChanged = Parent.Parent.Passwords.UpdateRecord.NoteFieldTextHasChanged;
+						if (!noteFieldTextHasChanged) Parent.Parent.Passwords.UpdateRecord.NoteFieldHasFocus = Parent.Parent.Passwords.UpdateRecord.NoteFieldTextHasChanged = false;
 						
 						if (Parent.Parent.PasswordsNoteTextBox.TextBoxControl.IsFocused) previousCursorPosition = Parent.Parent.PasswordsNoteTextBox.TextBoxControl.SelectionStart;
 						Parent.Parent.PasswordsNoteTextBox.HideTextValue = hide_note_value;
@@ -402,7 +402,7 @@ namespace DC_Password_Saver
 							Parent.Parent.Passwords.UpdateRecord.NoteFieldHasFocus = true;
 							Parent.Parent.PasswordsNoteTextBox.TextBoxControl.SelectionStart = previousCursorPosition;
 						}
-						Parent.Parent.Passwords.UpdateRecord.NoteFieldTextHasChanged = notePreviouslyHidden;
+						Parent.Parent.Passwords.UpdateRecord.NoteFieldTextHasChanged = noteFieldTextHasChanged;
 					}
 				}
 
@@ -489,9 +489,9 @@ namespace DC_Password_Saver
 
         public void MoveCanvas(double ScrollBarValue)
         {
-        	double rowPosition = 140 - (213 - (Parent.Parent.Height - 459)) * ScrollBarValue / 100;
-					Parent.Parent.Passwords_canvas.Margin = new Thickness(187, rowPosition, 0, 0);
-					AutoSetCanvasControlsVisibility(rowPosition);
+        	double canvasPosition = 140 - (213 - (Parent.Parent.Height - 459)) * ScrollBarValue / 100;
+					Parent.Parent.Passwords_canvas.Margin = new Thickness(187, canvasPosition, 0, 0);
+					AutoSetCanvasControlsVisibility(canvasPosition);
         }
         public void AutoSetCanvasControlsVisibility(double CanvasPosition)
         {

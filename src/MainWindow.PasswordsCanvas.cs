@@ -30,7 +30,7 @@ namespace DC_Password_Saver
                 if (!MultilineTextBox)
                 {
                     for (int i = 0; (i <= length_of_chars - 1); i++)
-                        AsteriskString = AsteriskString + "●";
+                        AsteriskString = AsteriskString + BulletCharacter;
                 }
                 else
                 {
@@ -39,7 +39,7 @@ namespace DC_Password_Saver
                         if ((c == '\n') || (c == '\r') || (c == ' '))
                             AsteriskString = (AsteriskString + c.ToString());
                         else
-                            AsteriskString = (AsteriskString + "●");
+                            AsteriskString = (AsteriskString + BulletCharacter);
                     }
                 }
 
