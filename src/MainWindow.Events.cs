@@ -447,13 +447,13 @@ namespace DC_Password_Saver
     {
       const string referToOnlineHelpMessage = "Please refer to the Online Help, for steps you should take, to ensure the proper synchronization of your data, among your multiple copies of the RALNEZO Password And Encrypted Data Manager." ;
 
-      CustomMessageBox CustomMessageBox1 = new CustomMessageBox() { Owner = this , Message = referToOnlineHelpMessage , Caption = "Refer To Online Help" , Buttons = CustomMessageBox.MessageBoxButton.OnlineHelpOK , Image = CustomMessageBox.MessageBoxImage.Warning , ShowDoNotShowMessageAgainCheckBox = true } ;
+      CustomMessageBox messageBox = new CustomMessageBox() { Owner = this , Message = referToOnlineHelpMessage , Caption = "Refer To Online Help" , Buttons = CustomMessageBox.MessageBoxButton.OnlineHelpOK , Image = CustomMessageBox.MessageBoxImage.Warning , ShowDoNotShowMessageAgainCheckBox = true } ;
       
-      CustomMessageBox1.ShowDialog() ;
+      messageBox.ShowDialog() ;
       
-      DoNotShowMessageAgain = CustomMessageBox1.DoNotShowMessageAgain ;
+      DoNotShowMessageAgain = messageBox.DoNotShowMessageAgain ;
       
-      return CustomMessageBox1.SelectionResult ;
+      return messageBox.SelectionResult ;
     }
   }
 }
